@@ -43,5 +43,17 @@ namespace BraraTia.Utils
 		/// <returns>短路径的长度，0 表示失败</returns>
 		[DllImport("Kernel32.DLL", SetLastError=true, CharSet=CharSet.Auto)]
 		public static extern uint GetShortPathName(string lpszLongPath,StringBuilder lpszShortPath, int intLength);
+	
+		/// <summary>
+		/// 按区域映射字符串 (多字节版本)
+		/// </summary>
+		[DllImport("kernel32.dll", CharSet=CharSet.Ansi)]
+		public static extern int LCMapStringA(int Locale, int dwMapFlags, byte[] lpSrcStr, int cchSrc, byte[] lpDestStr, int cchDest);
+
+		/// <summary>
+		/// 按区域映射字符串
+		/// </summary>
+		[DllImport("kernel32.dll", CharSet=CharSet.Auto)]
+		public static extern int LCMapString(int Locale, int dwMapFlags, ref string lpSrcStr, int cchSrc, ref string lpDestStr, int cchDest);
 	}
 }

@@ -167,4 +167,17 @@ namespace BraraTia.Utils
 			return true;
 		}
 	}
+
+	/// <summary>
+	/// 身份证号码的检查结果
+	/// </summary>
+	public enum IdCheckResult
+	{
+		ID_OK,
+		LENGTH_ERROR,
+		ADD_CODE_ERROR,
+		BIRTH_CODE_ERROR,
+		SERIAL_ERROR,
+		CHECK_CODE_ERROR
+	}
 }

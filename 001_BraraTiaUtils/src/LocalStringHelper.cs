@@ -650,4 +650,23 @@ namespace BraraTia.Utils
         }
         #endregion
     }
+
+    /// <summary>
+    /// 字符串的转换方式，可以组合使用
+    /// </summary>
+    [Flags]
+    public enum ConversionType
+    {
+        None = 0,
+        UpperCase = 1,
+        LowerCase = 2,
+        ProperCase = 3,
+        Wide = 4,
+        Narrow = 8,
+        Katakana = 16,
+        Hiragana = 32,
+        SimplifiedChinese = 256,
+        TraditionalChinese = 512,
+        LinguisticCasing = 1024
+    }
 }

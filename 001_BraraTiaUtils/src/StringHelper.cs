@@ -1032,4 +1032,17 @@ namespace BraraTia.Utils
             }
         }
     }
+
+	/// <summary>
+	/// 随机字符的类型
+	/// </summary>
+	public enum CharacterType
+	{
+		Letter,
+		UpperCase,
+		LowerCase,
+		Number,
+		LetterAndNumber,
+		Ascii
+	}
 }

@@ -23,4 +23,11 @@ namespace BraraTia.Utils
 		/// </summary>
 		public LUID_AND_ATTRIBUTES Privileges;  // 权限数组
 	}
+
+	[StructLayout(LayoutKind.Sequential, Pack=1)]
+	internal struct LUID
+	{
+		public uint LowPart;
+		public int  HighPart;
+	}
 }
