@@ -1,3 +1,5 @@
+using System.Net.Mail;
+
 namespace obsaNo.WorkFlow
 {
     /// <summary>

@@ -337,4 +337,12 @@ namespace obsaNo.WorkFlow
 
     }
 
+    /// <summary>
+    /// 日期条件的时间范围
+    /// </summary>
+    public enum DateMode
+    {
+        Today, Yesterday, ThisWeek, PrevWeek, NextWeek, ThisMonth, PrevMonth, NextMonth, ThisQuarter, ThisYear, NextYear, PrevYear, PrevYearX
+    }
+
 }

@@ -63,6 +63,15 @@ namespace BraraTia.Utils.Tests
         }
 
         [Fact]
+        public void PinyinOfGb2312Characters()
+        {
+            Assert.Equal("ZGkh-1", SpellHelper.GetFirstLetters("中国kh-1"));
+            Assert.Equal("zhong guo shang hai a zuo", SpellHelper.ToSpell("中国上海啊座"));
+            Assert.Equal("bei jing 2", SpellHelper.ToSpell("北京2"));
+            Assert.Equal("<a>\n\t<b>x</b>\n</a>", XmlHelper.FormalXml("<a><b>x</b></a>").Replace("\r", ""));
+        }
+
+        [Fact]
         public void GbLengthCountsChineseCharactersTwice()
         {
             Assert.Equal(6, LocalStringHelper.GBStrLen("ab中文"));
