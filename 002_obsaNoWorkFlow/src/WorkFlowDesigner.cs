@@ -82,6 +82,11 @@ namespace obsaNo.WorkFlow
         public static XmlOptions Options;
 
         public static bool ShowImportButton = true;
+
+        /// <summary>
+        /// 导入数据的目标系统名称
+        /// </summary>
+        public static string SystemName = "CRM";
         private static string ConnStr = "Server=.\\SQLExpress;Initial Catalog=CaltaDor;User Id=sa;Password=<PASSWORD>";
         private static SqlDatabase db = null;
 
@@ -182,7 +187,7 @@ namespace obsaNo.WorkFlow
                 parameter.GenerateExecutable = false;   //不生成可执行的文件
                 parameter.GenerateInMemory = true;      //在内存中生成程序集
                 parameter.ReferencedAssemblies.Add("System.dll");
-                parameter.ReferencedAssemblies.Add("System.XML.dll");
+                parameter.ReferencedAssemblies.Add("System.Xml.dll");
                 parameter.ReferencedAssemblies.Add("System.Web.Services.dll");
                 parameter.ReferencedAssemblies.Add("System.Data.dll");
 

@@ -110,7 +110,7 @@ namespace obsaNo.WorkFlow
                     xtraTabPage3.PageEnabled = false;
                 }
 
-                NodeColor.Color = node.GradientColor;
+                NodeColor.Color = node.FillColor;
                 DrawColor.Color = node.DrawColor;
                 TextColor.Color = node.TextColor;
                 DrawWidth.Value = node.DrawWidth;
@@ -350,7 +350,7 @@ namespace obsaNo.WorkFlow
                 }
             }
 
-            node.GradientColor = NodeColor.Color;
+            node.FillColor = NodeColor.Color;
             node.DrawColor = DrawColor.Color;
             node.DrawWidth = Convert.ToInt32(DrawWidth.Value);
             node.TextColor = TextColor.Color;
