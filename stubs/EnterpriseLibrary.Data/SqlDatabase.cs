@@ -52,6 +52,8 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data.Sql
             sql = Regex.Replace(sql, @"\[dbo\]\.", "", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"(?<![\w'])N'", "'");
             sql = Regex.Replace(sql, @"\bScope_Identity\s*\(\s*\)", "last_insert_rowid()", RegexOptions.IgnoreCase);
+            // RIGHT is a join keyword to SQLite: as a function name it has to be quoted.
+            sql = Regex.Replace(sql, @"(?<![\w""])Right\s*\(", "\"RIGHT\"(", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bDatePart\s*\(\s*(year|month|day)\s*,", "DATEPART('$1',", RegexOptions.IgnoreCase);
             // Select Top N ... becomes Select ... Limit N, in each (sub)query that closes with ')' or the end.
             Match m;

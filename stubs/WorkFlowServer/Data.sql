@@ -17,5 +17,5 @@ INSERT INTO Form_Fields (FormId, Name, Caption, Type, Expression, IsFilter) VALU
 INSERT INTO Customer_SeaType (Id, AppId, Name) VALUES (1, 1, '公共客户池');
 INSERT INTO Market_List (Id, AppId, Name) VALUES (1, 1, '春季展会');
 INSERT INTO Sales_Product_Type (Id, AppId, Name) VALUES (1, 1, '软件'), (2, 1, '服务');
-INSERT INTO System_Serial_Number (AppId, Type, Category, Value, Length, SortIndex) VALUES
-  (1, 'Customer', '1', 'KH', 0, 1), (1, 'Customer', '3', '', 0, 2), (1, 'Customer', '8', '', 4, 3);
+INSERT INTO System_Serial_Number (AppId, Type, Category, Express, Length, SortIndex) VALUES
+  (1, 'Customer', '1', 'KH', 0, 1), (1, 'Customer', '3', '', 4, 2), (1, 'Customer', '8', '', 4, 3);

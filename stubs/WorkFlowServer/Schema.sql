@@ -4,7 +4,7 @@ CREATE TABLE System_App (Id INTEGER PRIMARY KEY, Name TEXT, RootName TEXT, Custo
   CustomerCheckSame_Tel INTEGER DEFAULT 0, CustomerCheckSame_Mobile INTEGER DEFAULT 0, CustomerCheckSame_Email INTEGER DEFAULT 0);
 CREATE TABLE System_Users (Id INTEGER PRIMARY KEY, AppId INTEGER, Account TEXT, Password TEXT, Name TEXT, GroupId INTEGER,
   RoleId INTEGER, TitleId INTEGER, ShowImport INTEGER DEFAULT 0);
-CREATE TABLE System_Serial_Number (Id INTEGER PRIMARY KEY, AppId INTEGER, Type TEXT, Category TEXT, Value TEXT, Length INTEGER, SortIndex INTEGER);
+CREATE TABLE System_Serial_Number (Id INTEGER PRIMARY KEY, AppId INTEGER, Type TEXT, Category TEXT, Express TEXT, Length INTEGER, SortIndex INTEGER);
 CREATE TABLE System_CustomFields (Id INTEGER PRIMARY KEY, AppId INTEGER, TableName TEXT, CustomFieldName TEXT, CustomFieldCaption TEXT,
   FieldType TEXT, Visible INTEGER DEFAULT 1);
 CREATE TABLE Team_UserGroups (Id INTEGER PRIMARY KEY, AppId INTEGER, ParentId INTEGER, Name TEXT, ManagerId INTEGER);
