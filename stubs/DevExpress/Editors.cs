@@ -110,13 +110,7 @@ namespace DevExpress.XtraEditors
         public virtual object EditValue
         {
             get { return editValue; }
-            set
-            {
-                if (Equals(editValue, value))
-                    return;
-                editValue = value;
-                OnEditValueChanged();
-            }
+            set { SetEditValue(value); }
         }
 
         protected void SetEditValue(object value)
@@ -644,8 +638,6 @@ namespace DevExpress.XtraEditors
         internal override RepositoryItem PropertiesBase { get { return properties; } }
         public RepositoryItemProgressBar Properties { get { return properties; } }
         internal ProgressBar Bar { get { return bar; } }
-
-        public int Position { get { return bar.Value; } }
 
         public override string Text
         {

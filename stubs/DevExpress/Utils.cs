@@ -53,12 +53,12 @@ namespace DevExpress.Utils
             Keys[index] = name;
         }
 
-        public Image this[int index]
+        internal Image this[int index]
         {
             get { return index >= 0 && index < List.Count ? List[index] : null; }
         }
 
-        public int Count { get { return List.Count; } }
+        internal int Count { get { return List.Count; } }
     }
 
     public class ImageCollection : Component, ISupportInitialize

@@ -113,7 +113,7 @@ namespace DevExpress.XtraWizard
         public string FinishText { get; set; }
         public string CancelText { get { return cancel.Text; } set { cancel.Text = value; } }
 
-        public BaseWizardPage SelectedPage { get { return current < 0 ? null : pages[current]; } }
+        private BaseWizardPage SelectedPage { get { return current < 0 ? null : pages[current]; } }
 
         /// <summary>Pages the designer adds as controls go into the body, one shown at a time.</summary>
         protected override void OnControlAdded(ControlEventArgs e)

@@ -58,7 +58,7 @@ namespace Lassalle.Flow
     {
         public bool Draw { get; set; }
         public bool Snap { get; set; }
-        public int Size { get { return 16; } }
+        internal int Size { get { return 16; } }
     }
 
     public class Node : Item
