@@ -9,4 +9,6 @@ if ! command -v mono >/dev/null || ! command -v Xvfb >/dev/null; then
 fi
 export MONO_IOMAP=all TEMP="${TEMP:-/tmp}" DOTNET_CLI_TELEMETRY_OPTOUT=1 DOTNET_NOLOGO=1
 dotnet build obsaNoWorkFlow.slnx -nologo -v q
-dotnet test obsaNoWorkFlow.slnx --no-build -nologo
+# The designer tests open forms, so they need a display; Xvfb gives one where there is none.
+if [ -z "${DISPLAY:-}" ]; then run="xvfb-run -a"; else run=""; fi
+$run dotnet test obsaNoWorkFlow.slnx --no-build -nologo
