@@ -61,8 +61,13 @@ namespace obsaNo.WorkFlow.Tests
                     }
                     else
                     {
-                        if (onDialog != null) onDialog(form);
-                        if (form.Visible && form.DialogResult == DialogResult.None) form.DialogResult = DialogResult.Cancel;
+                        // Handled after this tick, so that the dialogs it opens are seen by the next ones.
+                        Form dialog = form;
+                        form.BeginInvoke((MethodInvoker)delegate
+                        {
+                            if (onDialog != null) onDialog(dialog);
+                            if (dialog.Visible && dialog.DialogResult == DialogResult.None) dialog.DialogResult = DialogResult.Cancel;
+                        });
                     }
                 }
             };
