@@ -309,7 +309,8 @@ namespace obsaNo.WorkFlow
         /// <param name="e"></param>
         private void btnOk_Click(object sender, EventArgs e)
         {
-            string _name = txtName.Text.Trim();
+            // Quotes and angle brackets are removed first, so the checks below see the name that is saved.
+            string _name = txtName.Text.Replace("\"", "").Replace("<", "").Replace(">", "").Trim();
 
             if (_name == "")
             {                
@@ -359,10 +360,7 @@ namespace obsaNo.WorkFlow
             // throw.
             node.Shape.Style = (ShapeStyle)Enum.Parse(typeof(ShapeStyle), ddlShape.EditValue.ToString());
 
-            // Quotes and angle brackets are removed from the saved name. The duplicate check above
-            // used the unstripped text, so the saved Text can differ from the name that was
-            // checked.
-            node.Text = _name.Replace("\"", "").Replace("<", "").Replace(">", "");
+            node.Text = _name;
 
             XmlStep _xmlStep;
             // The XmlStep is made only the first time the node is saved. After that the same

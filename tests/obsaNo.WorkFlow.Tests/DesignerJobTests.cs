@@ -182,5 +182,171 @@ namespace obsaNo.WorkFlow.Tests
             Gui.Run(form.Close, DialogResult.Yes);
             Assert.True(form.IsDisposed);
         }
+    
+        [Fact]
+        public void NodePropertiesAreCheckedAndTheColourIsKept()
+        {
+            WorkFlowForm form = OpenDesigner("admin", "admin");
+            Choose(form, "请假审批");
+            AddFlow flow = Gui.Get<AddFlow>(form, "flow");
+            Gui.Mouse(flow, "DoubleClick", 200, 200);
+            Select(flow, 200, 200);
+            List<string> shown = Gui.Run(() => Click(form, "btnEdit"), onDialog: dialog =>
+            {
+                if (dialog is UserSelectForm)
+                {
+                    Gui.Get<TreeView>(dialog, "tvUsers").Nodes[0].Nodes[1].Nodes[0].Checked = true;
+                    Ok(dialog);
+                    return;
+                }
+                TextEdit name = Gui.Get<TextEdit>(dialog, "txtName");
+                name.Text = "\"<>\"";
+                Ok(dialog);
+                name.Text = "经理审批";
+                Ok(dialog);
+                Gui.Call(dialog, "beMembers_ButtonClick", null, null);
+                name.Text = "开\"始";
+                Ok(dialog);
+                Gui.Get<ColorEdit>(dialog, "NodeColor").Color = Color.Red;
+                name.Text = "经理审批";
+                Ok(dialog);
+            });
+            Assert.Equal(new[] { "节点名称不能为空", "【流程控制】中的办理人职位或办理人至少需要选定一个", "已有相同名称的节点" }, shown);
+            Node node = Find(flow, "经理审批");
+            Assert.Equal(Color.Red, node.FillColor);
+            Assert.Equal("2", ((XmlStep)node.Tag).userId);
+            Assert.Equal("Red", ((WebFlow)Gui.Call(form, "GetXmlFlow")).Steps[2].nodeColor);
+        }
+
+        [Fact]
+        public void LinkPropertiesKeepTheTextLookAndATestedCondition()
+        {
+            WorkFlowForm form = OpenDesigner("admin", "admin");
+            Choose(form, "请假审批");
+            AddFlow flow = Gui.Get<AddFlow>(form, "flow");
+            Select(flow, 150, 50);
+            string codes = Path.Combine(Path.GetTempPath(), "DataType.html"), page = null;
+            File.Delete(codes);
+            List<string> shown = Gui.Run(() => Click(form, "btnEdit"), onDialog: dialog =>
+            {
+                if (dialog is WebPageForm)
+                {
+                    page = ((WebPageForm)dialog).Url;
+                    return;
+                }
+                if (dialog is WorkFlowFilterForm)
+                {
+                    FilterControl filter = Gui.Get<FilterControl>(dialog, "filterControl1");
+                    Assert.Equal("请假天数", ((System.Data.DataTable)filter.SourceControl).Columns["Days"].Caption);
+                    filter.FilterString = "[NoSuchField] = 'x'";
+                    Gui.Call(dialog, "btnTest_Click", null, EventArgs.Empty);
+                    filter.FilterString = "[Days] > '3'";
+                    Gui.Call(dialog, "btnTest_Click", null, EventArgs.Empty);
+                    ImageComboBoxEdit types = Gui.Get<ImageComboBoxEdit>(dialog, "ddlDataType");
+                    Gui.Call(dialog, "ddlDataType_ButtonClick", null, new DevExpress.XtraEditors.Controls.ButtonPressedEventArgs(types.Properties.Buttons[1]));
+                    Ok(dialog);
+                    return;
+                }
+                Gui.Get<TextEdit>(dialog, "txtText").Text = "同意";
+                Gui.Get<ColorEdit>(dialog, "DrawColor").Color = Color.Blue;
+                Gui.Get<SpinEdit>(dialog, "DrawWidth").Value = 3;
+                Gui.Call(dialog, "beFilter_ButtonClick", null, null);
+                Ok(dialog);
+            });
+            Assert.Equal(new[] { "[NoSuchField] = 'x'\r\n无效的条件表达式，请您检查给定值的范围。", "[Days] > '3'\r\n条件表达式正确" }, shown);
+            Assert.EndsWith("DataType.html", page);
+            Assert.Contains("<td>总经办</td><td>1</td>", File.ReadAllText(codes));
+            Link link = Find(flow, "开始").Links[0];
+            XmlAction action = (XmlAction)link.Tag;
+            Assert.Equal(new object[] { "同意", "Blue", 3, "[Days] > '3'" }, new object[] { link.Text, action.linkColor, link.DrawWidth, action.actionFilter });
+        }
+
+        [Fact]
+        public void StyleIsSavedToOptionsAndAppliedNow()
+        {
+            WorkFlowForm form = OpenDesigner("admin", "admin");
+            Choose(form, "请假审批");
+            AddFlow flow = Gui.Get<AddFlow>(form, "flow");
+            Gui.Run(() => Click(form, "btnStyle"), onDialog: dialog =>
+            {
+                Dictionary<string, Control> editors = Gui.Get<Dictionary<string, Control>>(dialog, "editors");
+                ((ColorEdit)editors["LinkColor"]).Color = Color.Green;
+                ((ImageComboBoxEdit)editors["StartNodeShape"]).EditValue = "Ellipse";
+                Gui.Get<CheckEdit>(dialog, "chkApplyNow").Checked = true;
+                Ok(dialog);
+            });
+            XmlOptions saved = new XmlOptions();
+            saved.Load(optionsFile);
+            Assert.Equal("Green", saved["LinkColor"].Value);
+            Assert.Equal("Ellipse", saved["StartNodeShape"].Value);
+            Assert.Equal(Color.Green, Find(flow, "开始").Links[0].DrawColor);
+            Assert.Equal(ShapeStyle.Ellipse, Find(flow, "开始").Shape.Style);
+        }
+
+        private static WebFlow Flow(string steps, params string[] actions)
+        {
+            WebFlow flow = new WebFlow();
+            foreach (string text in steps.Split(','))
+            {
+                XmlStep step = new XmlStep();
+                step.text = text;
+                flow.Steps.Add(step);
+            }
+            foreach (string pair in actions)
+            {
+                XmlAction action = new XmlAction();
+                action.from = pair.Split('>')[0];
+                action.to = pair.Split('>')[1];
+                flow.Actions.Add(action);
+            }
+            return flow;
+        }
+
+        [Fact]
+        public void CheckFlowRefusesEachKindOfBadFlow()
+        {
+            WorkFlowForm form = new WorkFlowForm();
+            Func<WebFlow, List<string>> refused = flow => Gui.Run(() => Assert.False((bool)Gui.Call(form, "CheckFlow", flow)));
+            Assert.Equal(new[] { "没有设置起始节点" }, refused(Flow("审批,结束", "审批>结束")));
+            Assert.Equal(new[] { "没有设置结束节点" }, refused(Flow("开始,审批", "开始>审批")));
+            Assert.Equal(new[] { "请至少设置一个中间结点" }, refused(Flow("开始,结束", "开始>结束")));
+            Assert.Equal(new[] { "流程没有从起始节点开始" }, refused(Flow("开始,审批,结束", "审批>结束")));
+            Assert.Equal(new[] { "没有流向结束节点的流程" }, refused(Flow("开始,审批,结束", "开始>审批")));
+            Assert.Equal(new[] { "结束节点不应指向任何节点" }, refused(Flow("开始,审批,结束", "开始>审批", "审批>结束", "结束>审批")));
+            Assert.Equal(new[] { "某个节点动作指向了自身" }, refused(Flow("开始,审批,结束", "开始>审批", "审批>审批", "审批>结束")));
+            Assert.Empty(refused(null));
+            Assert.True((bool)Gui.Call(form, "CheckFlow", Flow("开始,审批,结束", "开始>审批", "审批>结束")));
+            form.Dispose();
+        }
+
+        [Fact]
+        public void SaveStoresAGoodFlowThatIsDrawnAgainAfterAReloadAndDeleted()
+        {
+            WorkFlowForm form = OpenDesigner("admin", "admin");
+            Choose(form, "报销审批");
+            Assert.Equal(new[] { "请至少设置一个中间结点" }, Gui.Run(() => Click(form, "btnSave")));
+            AddFlow flow = Gui.Get<AddFlow>(form, "flow");
+            Gui.Mouse(flow, "DoubleClick", 200, 200);
+            Select(flow, 50, 50);
+            Gui.Drag(flow, 50, 50, 200, 200);
+            Select(flow, 200, 200);
+            PointF end = Find(flow, "结束").Location;
+            Gui.Drag(flow, 200, 200, (int)end.X + 30, (int)end.Y + 30);
+            Click(form, "btnSave");
+            DevExpress.XtraBars.BarItem save = Gui.Get<DevExpress.XtraBars.BarItem>(form, "btnSave");
+            for (DateTime until = DateTime.Now.AddSeconds(30); !save.Enabled && DateTime.Now < until; )
+                Application.DoEvents();
+            string count = CryptoHelper.DesEncrypt("Select Count(*) From WorkFlow_Node_Settings Where Name='报销审批' And FlowImage Is Not Null", Tools.SqlKey);
+            Assert.Equal("1", Tools.Post(Tools.AppUrl, "GetDataList", new object[] { count, Tools.RequestKey }));
+
+            Assert.Equal(new[] { "已从服务器获取最新的数据" }, Choose(form, null, 1, true));
+            Assert.Equal(3, flow.Nodes.Count);
+            Assert.Equal(2, Find(flow, "节点1").Links.Count);
+            Assert.StartsWith("操作：修改", Gui.Get<DevExpress.XtraBars.BarStaticItem>(form, "lblStatus").Caption);
+
+            Assert.Equal(new[] { "确定要删除当前工作流吗？注意：该操作不可还原！" }, Gui.Run(() => Click(form, "btnDeleteFlow"), DialogResult.Yes));
+            Assert.Equal(0, flow.Nodes.Count);
+            Assert.Equal("0", Tools.Post(Tools.AppUrl, "GetDataList", new object[] { count, Tools.RequestKey }));
+        }
     }
 }
