@@ -1,10 +1,11 @@
 -- Stand-in for the application server's CRM database: its first data.
-INSERT INTO System_App (Id, Name, RootName) VALUES (1, 'CRM', '示例公司');
+INSERT INTO System_App (Id, Name, RootName, CustomerCheckSame_Name, CustomerCheckSame_Mobile, ContactCheckSame_Mobile)
+  VALUES (1, 'CRM', '示例公司', 1, 1, 1);
 INSERT INTO Team_Roles (Id, AppId, Name) VALUES (1, 1, '管理员'), (2, 1, '普通用户');
 INSERT INTO Team_UserGroups (Id, AppId, ParentId, Name, ManagerId) VALUES (1, 1, 0, '总经办', 1), (2, 1, 0, '销售部', 2), (3, 1, 2, '销售一组', 3);
 INSERT INTO Share_Type (Id, AppId, Type, Name, SortIndex) VALUES (1, 1, 'TitleType', '总经理', 1), (2, 1, 'TitleType', '销售经理', 2),
   (3, 1, 'TitleType', '销售代表', 3), (4, 1, 'CustomerType', '普通客户', 1), (5, 1, 'CustomerType', '重要客户', 2),
-  (6, 1, 'OriginType', '电话营销', 1), (7, 1, 'ActionType', '电话', 1), (8, 1, 'ContactType', '决策人', 1);
+  (6, 1, 'CustomerOrigin', '电话营销', 1), (7, 1, 'ActionType', '电话', 1), (8, 1, 'ContactType', '决策人', 1);
 INSERT INTO Share_Area (Id, ParentId, Text, SortIndex) VALUES (1, 0, '中国－北京', 1), (2, 1, '中国－北京－朝阳区', 1);
 -- Passwords are stored as the designer sends them; Tools.GetPublicKey's DES only protects Options.xml.
 INSERT INTO System_Users (Id, AppId, Account, Password, Name, GroupId, RoleId, TitleId, ShowImport) VALUES

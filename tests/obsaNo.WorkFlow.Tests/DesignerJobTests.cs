@@ -11,7 +11,8 @@ using Xunit;
 namespace obsaNo.WorkFlow.Tests
 {
     /// <summary>The designer's jobs, driven through its forms as the program joins them.</summary>
-    public class DesignerJobTests : IClassFixture<ServerFixture>, IDisposable
+    [Collection("Server")]
+    public class DesignerJobTests : IDisposable
     {
         private readonly string optionsFile = FileHelper.CurrentProcessDirectory.Replace('\\', '/') + "Options.xml";
 

@@ -6,7 +6,8 @@ using Xunit;
 
 namespace obsaNo.WorkFlow.Tests
 {
-    public class DesignerTests : IClassFixture<ServerFixture>
+    [Collection("Server")]
+    public class DesignerTests
     {
         private readonly ServerFixture server;
 
@@ -43,9 +44,8 @@ namespace obsaNo.WorkFlow.Tests
         {
             Assert.Equal("OK", Login("admin", "admin"));
             string year = DateTime.Now.Year.ToString();
-            Assert.Equal("KH" + year + "0001", Tools.GetSerialNumber(Tools.Database, "Customer", 0, "1", "0"));
-            SqlEntry.ExecuteNonQuery(Tools.Database, "Insert Into Customer_List (AppId, Name, Number) Values (1, N'北京公司', 'KH" + year + "0041')");
-            Assert.Equal("KH" + year + "0042", Tools.GetSerialNumber(Tools.Database, "Customer", 0, "1", "0"));
+            SqlEntry.ExecuteNonQuery(Tools.Database, "Insert Into Customer_List (AppId, Name, Number) Values (1, N'北京公司', 'KH" + year + "9041')");
+            Assert.Equal("KH" + year + "9042", Tools.GetSerialNumber(Tools.Database, "Customer", 0, "1", "0"));
         }
 
         [Fact]

@@ -5,6 +5,14 @@ using System.Text.RegularExpressions;
 
 namespace obsaNo.WorkFlow.Tests
 {
+    /// <summary>
+    /// The tests share one server: the program keeps its database connection for the whole process.
+    /// </summary>
+    [Xunit.CollectionDefinition("Server")]
+    public class ServerCollection : Xunit.ICollectionFixture<ServerFixture>
+    {
+    }
+
     /// <summary>Starts the application server stand-in on a free loopback port with a fresh database.</summary>
     public sealed class ServerFixture : IDisposable
     {
