@@ -99,7 +99,7 @@ namespace obsaNo.WorkFlow
 				OnImportRow(b);
 				ht.Clear();
 			}
-			log.Write(string.Format("------结束导入{0}------\r\n",DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
+			log.Write(string.Format(Stopped?"------取消导入{0}------\r\n":"------结束导入{0}------\r\n",DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
 			log.Close();
 			return SucceedRows;
 		}
@@ -358,7 +358,7 @@ namespace obsaNo.WorkFlow
 								}
 								else if(destCol=="Owner" || destCol=="ServiceUser" || destCol=="UserId")
 								{
-									value=Tools.GetUserProp("Id","AppId="+Tools.AppId+" And Name=" + SqlHelper.SqlStr(valueMap[SourceColumns[i]].ToString()));
+									value=Tools.GetUserProp("Id","Name=" + SqlHelper.SqlStr(valueMap[SourceColumns[i]].ToString()));
 								}
 								else if(destCol=="Price" || destCol=="Cost")
 								{
@@ -765,13 +765,11 @@ namespace obsaNo.WorkFlow
 		public event ImportRowEventHandler ImportRowEvent;
 		public bool Stopped;
 		
+		/// <summary>
+		/// The import thread ends at the next row and writes the cancel line itself, since it owns the log.
+		/// </summary>
 		public void Stop()
 		{
-			if(log!=null)
-			{
-				log.Write(string.Format("------取消导入{0}------\r\n",DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
-				log.Close();
-			}
 			Stopped=true;
 		}
 

@@ -710,7 +710,11 @@ namespace obsaNo.WorkFlow
                                 break;
                         }
                     }
-
+                    if (filter != "")
+                    {
+                        dt.DefaultView.RowFilter = filter;
+                        return dt.DefaultView.ToTable();
+                    }
                     return dt;
                 }
                 finally

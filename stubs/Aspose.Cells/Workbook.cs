@@ -24,7 +24,8 @@ namespace Aspose.Cells
                     while (reader.Read())
                     {
                         object[] row = new object[reader.FieldCount];
-                        reader.GetValues(row);
+                        for (int i = 0; i < row.Length; i++)
+                            row[i] = reader.GetValue(i);
                         rows.Add(row);
                     }
                     worksheets.Add(new Worksheet(reader.Name, worksheets.Count, new Cells(rows)));

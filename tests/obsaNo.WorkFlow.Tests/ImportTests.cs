@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
+using System.IO.Compression;
 using System.Text;
 using BraraTia.Utils;
 using Xunit;
@@ -37,14 +38,76 @@ namespace obsaNo.WorkFlow.Tests
             return file;
         }
 
-        /// <summary>Maps each "column=caption" as ImportFieldMappingForm and the wizard do, then imports.</summary>
-        private static int Import(string table, string file, string sheet, string filter, bool asPublic, bool replace, params string[] map)
+        /// <summary>Writes an .xlsx workbook: "#name" starts a sheet, each other line is a comma-separated row.</summary>
+        private string Xlsx(string name, params string[] lines)
+        {
+            string file = Path.Combine(folder, name);
+            const string Main = "http://schemas.openxmlformats.org/spreadsheetml/2006/main", Rel = "http://schemas.openxmlformats.org/package/2006/relationships";
+            const string Doc = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+            StringBuilder types = new StringBuilder(), sheets = new StringBuilder(), rels = new StringBuilder();
+            using (ZipArchive zip = ZipFile.Open(file, ZipArchiveMode.Create))
+            {
+                int n = 0, r = 0;
+                StringBuilder data = null;
+                Action flush = () => { if (data != null) Put(zip, "xl/worksheets/sheet" + n + ".xml", "<worksheet xmlns=\"" + Main + "\"><sheetData>" + data + "</sheetData></worksheet>"); };
+                foreach (string line in lines)
+                {
+                    if (line.StartsWith("#"))
+                    {
+                        flush();
+                        n++;
+                        r = 0;
+                        data = new StringBuilder();
+                        types.AppendFormat("<Override PartName=\"/xl/worksheets/sheet{0}.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/>", n);
+                        sheets.AppendFormat("<sheet name=\"{0}\" sheetId=\"{1}\" r:id=\"rId{1}\"/>", line.Substring(1), n);
+                        rels.AppendFormat("<Relationship Id=\"rId{0}\" Type=\"{1}/worksheet\" Target=\"worksheets/sheet{0}.xml\"/>", n, Doc);
+                        continue;
+                    }
+                    data.AppendFormat("<row r=\"{0}\">", ++r);
+                    string[] cells = line.Split(',');
+                    for (int c = 0; c < cells.Length; c++)
+                        if (cells[c] != "") data.AppendFormat("<c r=\"{0}{1}\" t=\"inlineStr\"><is><t>{2}</t></is></c>", (char)('A' + c), r, cells[c]);
+                    data.Append("</row>");
+                }
+                flush();
+                Put(zip, "[Content_Types].xml", "<Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"xml\" ContentType=\"application/xml\"/><Override PartName=\"/xl/workbook.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml\"/>" + types + "</Types>");
+                Put(zip, "_rels/.rels", "<Relationships xmlns=\"" + Rel + "\"><Relationship Id=\"rId1\" Type=\"" + Doc + "/officeDocument\" Target=\"xl/workbook.xml\"/></Relationships>");
+                Put(zip, "xl/workbook.xml", "<workbook xmlns=\"" + Main + "\" xmlns:r=\"" + Doc + "\"><sheets>" + sheets + "</sheets></workbook>");
+                Put(zip, "xl/_rels/workbook.xml.rels", "<Relationships xmlns=\"" + Rel + "\">" + rels + "</Relationships>");
+            }
+            return file;
+        }
+
+        private static void Put(ZipArchive zip, string entry, string xml)
+        {
+            using (StreamWriter writer = new StreamWriter(zip.CreateEntry(entry).Open(), new UTF8Encoding(false)))
+                writer.Write("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?>" + xml);
+        }
+
+        /// <summary>Maps each "column=caption" as ImportFieldMappingForm and the wizard do.</summary>
+        private static ImportTable Importer(string table, string file, string sheet, string filter, bool asPublic, bool replace, params string[] map)
         {
             AppObjects.InitImportFields(table);
             Hashtable fields = new Hashtable();
             foreach (string pair in map)
                 fields.Add(pair.Split('=')[0], AppObjects.GetMapField(pair.Split('=')[1]));
-            return new ImportTable(Tools.Database, file, sheet, filter, fields, table, asPublic, replace).StartImport();
+            return new ImportTable(Tools.Database, file, sheet, filter, fields, table, asPublic, replace);
+        }
+
+        private static int Import(string table, string file, string sheet, string filter, bool asPublic, bool replace, params string[] map)
+        {
+            return Importer(table, file, sheet, filter, asPublic, replace, map).StartImport();
+        }
+
+        private static string Id(string table, string name)
+        {
+            SqlEntry.ExecuteNonQuery(Tools.Database, "Insert Into " + table + " (AppId, Name) Values (1, '" + name + "')");
+            return SqlEntry.GetValue(Tools.Database, "Select Max(Id) From " + table).ToString();
+        }
+
+        private string Log()
+        {
+            return File.ReadAllText(logFile, Encoding.Default);
         }
 
         private static DataRow Row(string sql)
@@ -63,6 +126,88 @@ namespace obsaNo.WorkFlow.Tests
                 new object[] { row["Spell"], row["Alpha"], row["FullSpell"], row["Mobile"], row["Type"], row["OriginType"], row["Area1"], row["Owner"] });
             Assert.Matches("^KH" + DateTime.Now.Year + @"\d{4}$", row["Number"].ToString());
             Assert.Equal("S", Row("Select Alpha From Customer_List Where Name='上海东方公司'")["Alpha"]);
+        }
+    
+        [Fact]
+        public void CustomersLikeAnExistingOneAreRefusedUnlessReplaced()
+        {
+            Assert.Equal(1, Import("Customer_List", Csv("first.csv", "名称,手机,编号", "杭州西湖科技有限公司,13700000001,KH-A1"), "csv", "", false, false, "名称=客户名称", "手机=手机", "编号=客户编号"));
+            string again = Csv("again.csv", "名称,手机,业务员", "杭州西湖科技,13700000009,", "宁波港口物流,13700000001,", "温州鞋业,13700000002,张三");
+            Assert.Equal(1, Import("Customer_List", again, "csv", "", true, false, "名称=客户名称", "手机=手机", "业务员=业务员"));
+            Assert.Contains("杭州西湖科技无法导入，与系统现有客户重复。", Log());
+            Assert.Contains("宁波港口物流无法导入，与系统现有客户重复。", Log());
+            Assert.Equal(2L, Row("Select Owner From Customer_List Where Name='温州鞋业'")["Owner"]);
+
+            string replace = Csv("replace.csv", "名称,手机,编号", "杭州西湖科技有限公司,13700000005,KH-A1", "嘉兴南湖公司,13700000006,");
+            Assert.Equal(2, Import("Customer_List", replace, "csv", "", true, true, "名称=客户名称", "手机=手机", "编号=客户编号"));
+            DataRow row = Row("Select Count(*) As N, Max(Mobile) As Mobile, Max(Owner) As Owner From Customer_List Where Number='KH-A1'");
+            Assert.Equal(new object[] { 1L, "13700000005", 1L }, new object[] { row["N"], row["Mobile"], row["Owner"] });
+            Assert.Equal(0L, Row("Select Owner From Customer_List Where Name='嘉兴南湖公司'")["Owner"]);
+        }
+
+        [Fact]
+        public void ContactsAreTiedToTheirCustomerByNameAndADuplicateMobileIsRefused()
+        {
+            string customer = Id("Customer_List", "联系测试公司");
+            string file = Csv("contacts.csv", "姓名,公司,手机,性别,类型", "王芳,联系测试公司,13800000001,女,决策人", "李雷,联系测试公司,13800000001,男,");
+            Assert.Equal(1, Import("Customer_Contact", file, "csv", "", false, false, "姓名=姓名", "公司=所属客户", "手机=手机", "性别=性别", "类型=类型"));
+            DataRow row = Row("Select * From Customer_Contact Where Name='王芳'");
+            Assert.Equal(new object[] { long.Parse(customer), 0L, 8L, "W", "WF", 1L }, new object[] { row["CustomerId"], row["Sex"], row["Type"], row["Alpha"], row["ShortName"], row["Owner"] });
+            Assert.Contains("李雷无法导入，手机重复。", Log());
+        }
+
+        [Fact]
+        public void ActionsFromAnExcelSheetNeedAKnownCustomer()
+        {
+            Id("Customer_List", "行动测试公司");
+            string file = Xlsx("actions.xlsx", "#说明", "行动记录", "#行动", "客户,方式,时间,内容,人员", "行动测试公司,电话,2026-03-01 10:00,电话回访,张三", "无此公司,电话,2026-03-02,上门拜访,张三");
+            ImportTable import = Importer("Customer_Action", file, "行动", "", false, false, "客户=客户", "方式=行动类型", "时间=行动时间", "内容=行动内容", "人员=行动人员");
+            Assert.Equal(1, import.StartImport());
+            DataRow row = Row("Select * From Customer_Action Where Memo='电话回访'");
+            Assert.Equal(new object[] { 7L, 2L, -1L }, new object[] { row["Type"], row["UserId"], row["ContactId"] });
+            Assert.StartsWith("2026-03-01 10:00", row["ActionDate"].ToString());
+            Assert.Equal("上门拜访", import.failedTable.Rows[0]["内容"]);
+            Assert.Contains("未找到对应的客户信息，无法导入", Log());
+        }
+
+        [Fact]
+        public void ProductsGetTheirTypeAndReplaceUpdatesTheMatchingOne()
+        {
+            string file = Csv("products.csv", "名称,编码,类型,售价", "测试软件,P-001,软件,99.5", "测试服务,P-002,服务,abc");
+            Assert.Equal(2, Import("Sales_Product_List", file, "csv", "", false, false, "名称=产品名称", "编码=产品编码", "类型=产品类型", "售价=产品售价"));
+            Assert.Equal(2L, Row("Select Type From Sales_Product_List Where Code='P-002'")["Type"]);
+            Assert.Equal(0.0, Convert.ToDouble(Row("Select Price From Sales_Product_List Where Code='P-002'")["Price"]));
+
+            Assert.Equal(1, Import("Sales_Product_List", Csv("update.csv", "名称,编码,售价", "测试软件新版,P-001,120"), "csv", "", false, true, "名称=产品名称", "编码=产品编码", "售价=产品售价"));
+            DataRow row = Row("Select Count(*) As N, Max(Name) As Name, Max(Type) As Type, Max(Price) As Price From Sales_Product_List Where Code='P-001'");
+            Assert.Equal(new object[] { 1L, "测试软件新版", 1L, 120.0 }, new object[] { row["N"], row["Name"], row["Type"], Convert.ToDouble(row["Price"]) });
+        }
+
+        [Fact]
+        public void ExternalTablesAreReadWithTheirHeaderAndFilter()
+        {
+            string xlsx = Xlsx("table.xlsx", "#A", "名称,数量,数量", "甲,1,", "乙,5,", "丙,9,");
+            string csv = Csv("table.csv", "名称,数量", "甲,1", "乙,5", "丙,9");
+            DataTable all = Tools.ImportAsTable(xlsx, 0);
+            Assert.Equal(new object[] { "名称", "数量", "数量_", 3 }, new object[] { all.Columns[0].ColumnName, all.Columns[1].ColumnName, all.Columns[2].ColumnName, all.Rows.Count });
+            Assert.Equal(2, Tools.ImportAsTable(xlsx, 0, 2).Rows.Count);
+            Assert.Null(Tools.ImportAsTable(xlsx, 1));
+            Assert.Null(Tools.ImportAsTable(csv, 0));
+            foreach (string file in new[] { xlsx, csv })
+            {
+                DataTable some = Tools.GetExternalDataTable(file, file == csv ? "csv" : "A", "数量 > '3'", 0);
+                Assert.Equal(new object[] { 2, "乙" }, new object[] { some.Rows.Count, some.Rows[0]["名称"] });
+                Assert.Equal("数量", Tools.GetDataTableSchema(file, file == csv ? "csv" : "A").Columns[1].ColumnName);
+            }
+            Assert.Null(Tools.GetExternalDataTable(Csv("table.txt", "名称"), "", "", 0));
+        }
+
+        [Fact]
+        public void MappingCaptionsIncludeCustomFields()
+        {
+            SqlEntry.ExecuteNonQuery(Tools.Database, "Insert Into System_CustomFields (AppId, TableName, CustomFieldName, CustomFieldCaption) Values (1, 'Customer_Action', 'Result', '行动结果')");
+            AppObjects.InitImportFields("Customer_Action");
+            Assert.Equal(new[] { "ActionDate", "Result", "" }, new[] { AppObjects.GetMapField("行动时间"), AppObjects.GetMapField("行动结果"), AppObjects.GetMapField("客户名称") });
         }
     }
 }
