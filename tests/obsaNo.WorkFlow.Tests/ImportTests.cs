@@ -1,10 +1,16 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
+using System.Windows.Forms;
 using BraraTia.Utils;
+using DevExpress.XtraBars;
+using DevExpress.XtraEditors;
+using DevExpress.XtraWizard;
+using Lassalle.Flow;
 using Xunit;
 
 namespace obsaNo.WorkFlow.Tests
@@ -208,6 +214,84 @@ namespace obsaNo.WorkFlow.Tests
             SqlEntry.ExecuteNonQuery(Tools.Database, "Insert Into System_CustomFields (AppId, TableName, CustomFieldName, CustomFieldCaption) Values (1, 'Customer_Action', 'Result', '行动结果')");
             AppObjects.InitImportFields("Customer_Action");
             Assert.Equal(new[] { "ActionDate", "Result", "" }, new[] { AppObjects.GetMapField("行动时间"), AppObjects.GetMapField("行动结果"), AppObjects.GetMapField("客户名称") });
+        }
+    
+        [Fact]
+        public void FieldMappingGuessesByNameAndKeepsOneLinkPerField()
+        {
+            AppObjects.InitImportFields("Customer_List");
+            ImportFieldMappingForm form = new ImportFieldMappingForm();
+            form.srcColumns = new[] { "客户名称", "电话号码", "传真" };
+            form.destColumns = AppObjects.FieldNames;
+            form.Show();
+            AddFlow flow = Gui.Get<AddFlow>(form, "flowAppoint");
+            Assert.Equal(new object[] { "客户名称", "电话", 0 }, new object[] { flow.Nodes[0].Links[0].Dst.Text, flow.Nodes[1].Links[0].Dst.Text, flow.Nodes[2].Links.Count });
+            Gui.Drag(flow, 54, 99, 414, 19);
+            Assert.Equal(0, flow.Nodes[2].Links.Count);
+            Gui.Drag(flow, 54, 99, 414, 139);
+            Assert.Equal("手机", flow.Nodes[2].Links[0].Dst.Text);
+            Gui.Drag(flow, 54, 19, 414, 219);
+            Assert.Equal(1, flow.Nodes[0].Links.Count);
+            Gui.Mouse(flow, "Down", 169, 89);
+            Gui.Call(form, "btnDeleteLink_Click", null, EventArgs.Empty);
+            Gui.Call(form, "btnOk_Click", null, EventArgs.Empty);
+            Assert.Equal(new[] { "客户名称", "", "手机" }, new[] { form.MapFields["客户名称"], form.MapFields["电话号码"], form.MapFields["传真"] });
+            Gui.Call(form, "btnReset_Click", null, EventArgs.Empty);
+            Assert.Equal(new object[] { 0, "手机" }, new object[] { flow.Nodes[1].Links.Count, flow.Nodes[2].Links[0].Dst.Text });
+            form.Dispose();
+        }
+
+        [Fact]
+        public void TheWizardFromTheDesignerImportsAMappedFilteredFile()
+        {
+            Tools.Options = new XmlOptions();
+            Tools.Options.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Options.xml"));
+            WorkFlowForm designer = new WorkFlowForm();
+            designer.Show();
+            Gui.Get<BarItem>(designer, "btnImportData").PerformClick();
+            ImportWizardForm wizard = null;
+            foreach (Form form in Application.OpenForms)
+                if (form is ImportWizardForm) wizard = (ImportWizardForm)form;
+            WizardControl steps = Gui.Get<WizardControl>(wizard, "wizardControl1");
+            Gui.Get<RadioGroup>(wizard, "rgImportType").EditValue = "Sales_Product_List";
+            steps.Next();
+
+            ButtonEdit file = Gui.Get<ButtonEdit>(wizard, "beFile");
+            file.Text = Csv("wizard.txt", "产品名称");
+            Gui.Call(wizard, "ReadyToImport");
+            Assert.False(Gui.Get<WizardPage>(wizard, "wizardPage1").AllowNext);
+            file.Text = Csv("wizard.csv", "产品名称,产品编码,产品售价", "向导软件,W-1,10", "向导服务,W-2,50", "向导硬件,W-3,90");
+            Gui.Call(wizard, "ReadyToImport");
+            Assert.Equal(new object[] { "csv" }, Gui.Get<ComboBoxEdit>(wizard, "ddlTables").Properties.Items.ToArray());
+            steps.Next();
+
+            WizardPage mapping = Gui.Get<WizardPage>(wizard, "wizardPage2");
+            Assert.False(mapping.AllowNext);
+            Gui.Run(() => Gui.Call(wizard, "btnMapFields_Click", null, EventArgs.Empty), onDialog: dialog => Gui.Call(dialog, "btnOk_Click", null, EventArgs.Empty));
+            Assert.True(mapping.AllowNext);
+            steps.Next();
+
+            DevExpress.XtraGrid.GridControl grid = Gui.Get<DevExpress.XtraGrid.GridControl>(wizard, "gridControl1");
+            Assert.Equal(3, ((DataTable)grid.DataSource).Rows.Count);
+            Func<string, List<string>> filter = text => Gui.Run(() => Gui.Call(wizard, "btnSetFilter_Click", null, EventArgs.Empty), onDialog: dialog =>
+            {
+                Gui.Get<FilterControl>(dialog, "filterControl1").FilterString = text;
+                Gui.Call(dialog, "btnOk_Click", null, EventArgs.Empty);
+            });
+            Assert.Contains("NoSuchColumn", filter("[NoSuchColumn] = 'x'")[0]);
+            Assert.Empty(filter("[产品售价] > '20'"));
+            Assert.Equal(2, ((DataTable)grid.DataSource).Rows.Count);
+            steps.Next();
+
+            LabelControl working = Gui.Get<LabelControl>(wizard, "lblWorking");
+            for (DateTime until = DateTime.Now.AddSeconds(30); working.Text != "数据导入完毕" && DateTime.Now < until; )
+                Application.DoEvents();
+            Assert.Equal("数据导入完毕", working.Text);
+            Assert.Equal("2", Gui.Get<ProgressBarControl>(wizard, "progressBar").Text);
+            Assert.Equal(2, SqlEntry.Count(Tools.Database, "Sales_Product_List", "Code Like 'W-%'"));
+            steps.Back();
+            wizard.Close();
+            Gui.Run(designer.Close, System.Windows.Forms.DialogResult.Yes);
         }
     }
 }
