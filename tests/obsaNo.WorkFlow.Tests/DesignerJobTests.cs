@@ -64,6 +64,14 @@ namespace obsaNo.WorkFlow.Tests
             });
         }
 
+        /// <summary>Opens the designer as the administrator with a new flow of the first form.</summary>
+        private AddFlow Design(string name, out WorkFlowForm form)
+        {
+            form = OpenDesigner("admin", "admin");
+            Choose(form, name);
+            return Gui.Get<AddFlow>(form, "flow");
+        }
+
         private static void Select(AddFlow flow, int x, int y)
         {
             Gui.Mouse(flow, "Down", x, y);
@@ -136,9 +144,8 @@ namespace obsaNo.WorkFlow.Tests
         [Fact]
         public void DrawingAddsMovesLinksDeletesUndoesZoomsAndShowsTheGrid()
         {
-            WorkFlowForm form = OpenDesigner("admin", "admin");
-            Choose(form, "请假审批");
-            AddFlow flow = Gui.Get<AddFlow>(form, "flow");
+            WorkFlowForm form;
+            AddFlow flow = Design("请假审批", out form);
             Gui.Mouse(flow, "DoubleClick", 200, 200);
             Assert.Equal(new RectangleF(150, 185, 100, 30), Find(flow, "节点1").Rect);
             Cursor.Position = new Point(form.Left + 300, form.Top + 46 + 300);
@@ -187,9 +194,8 @@ namespace obsaNo.WorkFlow.Tests
         [Fact]
         public void NodePropertiesAreCheckedAndTheColourIsKept()
         {
-            WorkFlowForm form = OpenDesigner("admin", "admin");
-            Choose(form, "请假审批");
-            AddFlow flow = Gui.Get<AddFlow>(form, "flow");
+            WorkFlowForm form;
+            AddFlow flow = Design("请假审批", out form);
             Gui.Mouse(flow, "DoubleClick", 200, 200);
             Select(flow, 200, 200);
             List<string> shown = Gui.Run(() => Click(form, "btnEdit"), onDialog: dialog =>
@@ -222,9 +228,8 @@ namespace obsaNo.WorkFlow.Tests
         [Fact]
         public void LinkPropertiesKeepTheTextLookAndATestedCondition()
         {
-            WorkFlowForm form = OpenDesigner("admin", "admin");
-            Choose(form, "请假审批");
-            AddFlow flow = Gui.Get<AddFlow>(form, "flow");
+            WorkFlowForm form;
+            AddFlow flow = Design("请假审批", out form);
             Select(flow, 150, 50);
             string codes = Path.Combine(Path.GetTempPath(), "DataType.html"), page = null;
             File.Delete(codes);
@@ -265,9 +270,8 @@ namespace obsaNo.WorkFlow.Tests
         [Fact]
         public void StyleIsSavedToOptionsAndAppliedNow()
         {
-            WorkFlowForm form = OpenDesigner("admin", "admin");
-            Choose(form, "请假审批");
-            AddFlow flow = Gui.Get<AddFlow>(form, "flow");
+            WorkFlowForm form;
+            AddFlow flow = Design("请假审批", out form);
             Gui.Run(() => Click(form, "btnStyle"), onDialog: dialog =>
             {
                 Dictionary<string, Control> editors = Gui.Get<Dictionary<string, Control>>(dialog, "editors");
@@ -323,10 +327,9 @@ namespace obsaNo.WorkFlow.Tests
         [Fact]
         public void SaveStoresAGoodFlowThatIsDrawnAgainAfterAReloadAndDeleted()
         {
-            WorkFlowForm form = OpenDesigner("admin", "admin");
-            Choose(form, "报销审批");
+            WorkFlowForm form;
+            AddFlow flow = Design("报销审批", out form);
             Assert.Equal(new[] { "请至少设置一个中间结点" }, Gui.Run(() => Click(form, "btnSave")));
-            AddFlow flow = Gui.Get<AddFlow>(form, "flow");
             Gui.Mouse(flow, "DoubleClick", 200, 200);
             Select(flow, 50, 50);
             Gui.Drag(flow, 50, 50, 200, 200);
