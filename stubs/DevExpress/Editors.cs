@@ -242,11 +242,15 @@ namespace DevExpress.XtraEditors
         public object SelectedItem { get { return combo.SelectedItem; } }
     }
 
-    /// <summary>A drop-down list of ImageComboBoxItems; EditValue is the selected item's Value.</summary>
+    /// <summary>
+    /// A drop-down list of ImageComboBoxItems; EditValue is the selected item's Value. It keeps its value when
+    /// the items change and shows the item with that value whenever there is one.
+    /// </summary>
     public class ImageComboBoxEdit : BaseEdit
     {
         private readonly ComboBox combo = new ComboBox();
         private readonly RepositoryItemImageComboBox properties = new RepositoryItemImageComboBox();
+        private bool syncing;
 
         public ImageComboBoxEdit()
         {
@@ -254,18 +258,16 @@ namespace DevExpress.XtraEditors
             combo.DrawMode = DrawMode.OwnerDrawFixed;
             combo.DrawItem += DrawItem;
             Attach(combo);
-            combo.SelectedIndexChanged += delegate { SetEditValue(SelectedIndex < 0 ? null : properties.Items[SelectedIndex].Value); };
+            combo.SelectedIndexChanged += delegate { if (!syncing) SetEditValue(SelectedIndex < 0 ? null : properties.Items[SelectedIndex].Value); };
             properties.Items.Changed += delegate
             {
-                object selected = combo.SelectedItem;
+                syncing = true;
                 combo.BeginUpdate();
                 combo.Items.Clear();
                 combo.Items.AddRange(properties.Items.ToArray());
                 combo.EndUpdate();
-                if (selected != null && combo.Items.Contains(selected))
-                    combo.SelectedItem = selected;
-                else
-                    SetEditValue(null);
+                combo.SelectedIndex = properties.Items.FindIndex(item => Equals(item.Value, EditValue));
+                syncing = false;
             };
         }
 

@@ -276,7 +276,6 @@ namespace DevExpress.XtraEditors.Repository
         private readonly DevExpress.XtraEditors.Mask.MaskProperties mask = new DevExpress.XtraEditors.Mask.MaskProperties();
         private decimal min, max;
         private bool isFloat = true;
-        internal override EditorButtonCollection ButtonsInternal { get { return buttons; } }
         public EditorButtonCollection Buttons { get { return buttons; } }
         public DevExpress.XtraEditors.Mask.MaskProperties Mask { get { return mask; } }
         public bool IsFloatValue { get { return isFloat; } set { isFloat = value; Apply(); } }

@@ -51,15 +51,18 @@ namespace obsaNo.WorkFlow.Tests
             Gui.Call(dialog, "btnOk_Click", null, EventArgs.Empty);
         }
 
-        /// <summary>Chooses the first form and a flow in WorkFlowSelectForm: a new one named name, or the existing one at index.</summary>
+        /// <summary>
+        /// Chooses the first form and a flow in WorkFlowSelectForm: a new one named name, or the existing one at index;
+        /// with reload, reloads the server's data before OK.
+        /// </summary>
         private static List<string> Choose(WorkFlowForm form, string name, int index = 0, bool reload = false)
         {
             return Gui.Run(() => Click(form, "btnSelectForm"), onDialog: dialog =>
             {
-                if (reload) Gui.Call(dialog, "btnReload_Click", null, EventArgs.Empty);
                 Gui.Get<ImageComboBoxEdit>(dialog, "ddlForms").SelectedIndex = 1;
                 Gui.Get<ImageComboBoxEdit>(dialog, "ddlFlows").SelectedIndex = index;
                 if (name != null) Gui.Get<TextEdit>(dialog, "txtFlowName").Text = name;
+                if (reload) Gui.Call(dialog, "btnReload_Click", null, EventArgs.Empty);
                 Ok(dialog);
             });
         }
@@ -346,7 +349,8 @@ namespace obsaNo.WorkFlow.Tests
             Assert.Equal(new[] { "已从服务器获取最新的数据" }, Choose(form, null, 1, true));
             Assert.Equal(3, flow.Nodes.Count);
             Assert.Equal(2, Find(flow, "节点1").Links.Count);
-            Assert.StartsWith("操作：修改", Gui.Get<DevExpress.XtraBars.BarStaticItem>(form, "lblStatus").Caption);
+            string status = Gui.Get<DevExpress.XtraBars.BarStaticItem>(form, "lblStatus").Caption;
+            Assert.True(status.StartsWith("操作：修改") && status.EndsWith("流程名称：报销审批"), status);
 
             Assert.Equal(new[] { "确定要删除当前工作流吗？注意：该操作不可还原！" }, Gui.Run(() => Click(form, "btnDeleteFlow"), DialogResult.Yes));
             Assert.Equal(0, flow.Nodes.Count);
