@@ -246,11 +246,10 @@ namespace BraraTia.Utils
         {
             Match m;
             string CharSet = string.Empty;
-            // The first pattern has no closing-quote requirement, and '.+' is greedy to the end of
-            // the line. Because of that, the captured charset can include trailing characters such
-            // as the closing quote and "/>". The second pattern is only tried when the first
+            // The charset name ends at a quote, a space, ';', '/' or '>', so that
+            // charset="utf-8"> gives utf-8. The second pattern is only tried when the first
             // fails, and any text that matches the second also matches the first.
-            string sPatternIso = "charset\\s*=\\s*(?<charset>.+)";
+            string sPatternIso = "charset\\s*=\\s*[\"']?(?<charset>[^\"'\\s;/>]+)";
             string sPattern = "charset\\s*=\\s*(?<charset>.+)[\"']";
 
             m = Regex.Match(sHtml, sPatternIso, RegexOptions.IgnoreCase | RegexOptions.Multiline);
@@ -278,10 +277,16 @@ namespace BraraTia.Utils
         /// <returns>扩展名</returns>
         public static string GetUrlFileExtension(string Url)
         {
-            // a is the first '/', b the last '.', c the '?' (or the end of the string). When the
-            // first '/' comes after the last '.', the dot is taken to be in the host, not the file
-            // name. For example "a.com/page" gives "", while "x/y.aspx?id=1" gives "aspx".
-            int a = Url.IndexOf("/");
+            // a is the first '/' after the "//" of a full address (its end when it has no path),
+            // b the last '.', c the '?' (or the end of the string). When a comes after the last
+            // '.', the dot is taken to be in the host, not the file name. For example
+            // "http://a.com/page" gives "", while "http://a.com/y.aspx?id=1" gives "aspx".
+            int s = Url.IndexOf("//");
+            int a = Url.IndexOf("/", s < 0 ? 0 : s + 2);
+            if (a < 0 && s >= 0)
+            {
+                a = Url.Length;
+            }
             int b = Url.LastIndexOf(".");
             int c = Url.IndexOf("?");
             if (c < 0)

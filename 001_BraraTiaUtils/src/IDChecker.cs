@@ -130,8 +130,8 @@ namespace BraraTia.Utils
 			if(DateTime.TryParse(birth,out birthTime))
 			{
 				DateTime startBirth = new DateTime(1870,1,1) ; 
-				// Birth dates after the end of 2010 are rejected.
-				DateTime endBirth = new DateTime(2010,12,31) ; 
+				// Birth dates after today are rejected.
+				DateTime endBirth = DateTime.Today ; 
 				if(birthTime < startBirth || birthTime > endBirth)
 				{
 					return false ; 

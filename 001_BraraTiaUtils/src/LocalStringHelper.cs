@@ -116,8 +116,12 @@ namespace BraraTia.Utils
                 byte[] uni = Encoding.Unicode.GetBytes(input, i, 1); 
                 // Encoding.Unicode is little-endian, so uni[0] is the low byte and a zero high
                 // byte means U+0000..U+00FF. 'A' (U+0041) becomes U+FF21 by low - 0x20 and high
-                // 0xFF. Every character in that range is shifted this way.
-                if(uni.Length == 2 && uni[1] == 0x00)
+                // 0xFF. Only U+0021..U+007E are shifted this way; the space becomes U+3000.
+                if (input[i] == ' ')
+                {
+                    input[i] = '\u3000';
+                }
+                else if(uni.Length == 2 && uni[1] == 0x00 && uni[0] > 0x20 && uni[0] < 0x7f)
                 {
                     uni[0] -= 0x20;
                     uni[1] = 0xff;
@@ -139,9 +143,13 @@ namespace BraraTia.Utils
             for (int i = 0; i < input.Length; i++)
             {
                 byte[] uni = Encoding.Unicode.GetBytes(input, i, 1); 
-                // This reverses the shift for U+FF00..U+FFFF, so U+FF21 gives 'A'. The ideographic
-                // space U+3000 has high byte 0x30 and is left as is.
-                if(uni.Length == 2 && uni[1] == 0xff)
+                // This reverses the shift for U+FF01..U+FF5E, so U+FF21 gives 'A', and the
+                // ideographic space U+3000 becomes a space.
+                if (input[i] == '\u3000')
+                {
+                    input[i] = ' ';
+                }
+                else if(uni.Length == 2 && uni[1] == 0xff && uni[0] > 0x00 && uni[0] < 0x5f)
                 {
                     uni[0] += 0x20;
                     uni[1] = 0x00;
@@ -501,8 +509,8 @@ namespace BraraTia.Utils
                 Value = -Value;
                 flag = true;
             }
-            //转换开始
-            Result = LongToChinese(Value, Mode);
+            //转换开始，0 为零
+            Result = Value == 0 ? sNumber[Mode][0] : LongToChinese(Value, Mode);
 
             if (flag)
             {
@@ -529,23 +537,23 @@ namespace BraraTia.Utils
             Mode = Mode % 2;
 
             string Result;
+            // The amount is rounded to cents before it is split, so 1.999 gives 2; the sign is
+            // written once, before the whole amount.
+            long Cents = (long)System.Math.Round(System.Math.Abs(Value) * 100);
             //求整数
-            long Temp1 = (long)Value;
+            long Temp1 = Cents / 100;
             //转换成繁体简体
-            Result = FormatNumber(Temp1, Mode);
+            Result = (Value < 0 && Cents > 0 ? "负" : "") + FormatNumber(Temp1, Mode);
 
-            // Mode 0 appends 圆 and Mode 1 appends 元. For 0.5 the integer part is 0, which gives
-            // only the unit: 圆伍角.
+            // Mode 0 appends 圆 and Mode 1 appends 元. For 0.5 the integer part is 0: 零圆伍角.
             Result = Result + (Mode == 0 ? "圆" : "元");
             //求小数
-            double Temp2 = Value - Temp1;
+            long Temp2 = Cents % 100;
             if (Temp2 > 0)
             {
-                Temp2 = System.Math.Round(Temp2, 2);
-                // Converts cents to an integer. 12.05 gives 5 after rounding away the floating
-                // error of 12.05-12, and one digit means cents only, for example 伍分. 0.35 gives
-                // "35", read as 叁角伍分.
-                string xStr = ((int)System.Math.Round(Temp2 * 100)).ToString();
+                // One digit means cents only, for example 12.05 gives 伍分. 0.35 gives "35", read
+                // as 叁角伍分.
+                string xStr = Temp2.ToString();
 
                 if (xStr.Length > 2)
                 {
@@ -598,7 +606,7 @@ namespace BraraTia.Utils
             if (lev >= levNumbers.Length)
             {
                 // Here n is below 10. A 0 falls through to the empty string, so zero digits emit
-                // nothing and FormatNumber(0) returns "".
+                // nothing; FormatNumber writes 零 for 0 itself.
                 if (n > 0)
                 {
                     //如果小于10,返回与其对应的中文大写数字

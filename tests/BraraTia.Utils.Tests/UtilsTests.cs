@@ -82,6 +82,23 @@ namespace BraraTia.Utils.Tests
         }
 
         [Fact]
+        public void WidthConversionPairsAsciiWithFullWidthForms()
+        {
+            Assert.Equal("ａ\u3000Ｚ～é中", LocalStringHelper.ToSBC("a Z~é中"));
+            Assert.Equal("a Z~ｱ中", LocalStringHelper.ToDBC("ａ\u3000Ｚ～ｱ中"));
+        }
+
+        [Fact]
+        public void AmountsAreWrittenInChineseCapitals()
+        {
+            Assert.Equal("零", LocalStringHelper.FormatNumber(0, 0));
+            Assert.Equal("负壹萬零伍", LocalStringHelper.FormatNumber(-10005, 0));
+            Assert.Equal("壹拾贰圆叁角伍分", LocalStringHelper.FormatCurrency(12.35, 0));
+            Assert.Equal("贰圆", LocalStringHelper.FormatCurrency(1.999, 0));
+            Assert.Equal("负叁圆伍角", LocalStringHelper.FormatCurrency(-3.5, 0));
+        }
+
+        [Fact]
         public void TypeConversionsFallBackToTheDefault()
         {
             Assert.Equal(12, TypeHelper.ConvertToInt("12", 0));
@@ -97,6 +114,8 @@ namespace BraraTia.Utils.Tests
         public void IdNumbersAreChecked()
         {
             Assert.Equal(IdCheckResult.ID_OK, IDChecker.CheckCode("11010519491231002X"));
+            Assert.Equal(IdCheckResult.ID_OK, IDChecker.CheckCode("110105201506070019"));
+            Assert.Equal(IdCheckResult.BIRTH_CODE_ERROR, IDChecker.CheckCode("110105209901010012"));
             Assert.Equal(IdCheckResult.CHECK_CODE_ERROR, IDChecker.CheckCode("110105194912310021"));
             Assert.Equal(IdCheckResult.ADD_CODE_ERROR, IDChecker.CheckCode("99010519491231002X"));
             Assert.Equal(IdCheckResult.BIRTH_CODE_ERROR, IDChecker.CheckCode("11010519491331002X"));
@@ -163,6 +182,23 @@ namespace BraraTia.Utils.Tests
             Assert.Equal("#FF0000", HttpHelper.ToHtmlColor(System.Drawing.Color.Red));
             Assert.True(HttpHelper.IsValidMail("admin@example.com"));
             Assert.False(HttpHelper.IsValidMail("admin"));
+        }
+
+        [Fact]
+        public void PagesAreReadInTheirDeclaredCharsetAndAddressesGiveTheirExtension()
+        {
+            Assert.Equal("utf-8", HttpHelper.EstimateEncoding("<meta charset=\"utf-8\">"));
+            string page = "<meta http-equiv=\"Content-Type\" content=\"text/html; charset=gb2312\" />\n<p>审批流程</p>";
+            Assert.Equal("gb2312", HttpHelper.EstimateEncoding(page));
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".htm");
+            File.WriteAllBytes(file, Encoding.GetEncoding("gb2312").GetBytes(page));
+            Assert.Equal(page, HttpHelper.GetLocalPage(file, Encoding.UTF8, true));
+            File.Delete(file);
+
+            Assert.Equal("", HttpHelper.GetUrlFileExtension("http://www.a.com/page"));
+            Assert.Equal("", HttpHelper.GetUrlFileExtension("http://www.a.com"));
+            Assert.Equal("aspx", HttpHelper.GetUrlFileExtension("http://www.a.com/list.aspx?id=1"));
+            Assert.Equal("aspx", HttpHelper.GetUrlFileExtension("x/y.aspx"));
         }
 
         [Fact]
