@@ -248,7 +248,7 @@ namespace BraraTia.Utils
             string CharSet = string.Empty;
             // The charset name ends at a quote, a space, ';', '/' or '>', so that
             // charset="utf-8"> gives utf-8. The second pattern is only tried when the first
-            // fails, and any text that matches the second also matches the first.
+            // fails.
             string sPatternIso = "charset\\s*=\\s*[\"']?(?<charset>[^\"'\\s;/>]+)";
             string sPattern = "charset\\s*=\\s*(?<charset>.+)[\"']";
 
