@@ -269,9 +269,8 @@ namespace BraraTia.Utils
 		{
 			get
 			{
-				// The whole command line is used, so arguments after the executable path stay in
-				// the string before GetDirectoryName trims it.
-				string path = Environment.CommandLine ;
+				// The program's own path, without the arguments that follow it on the command line.
+				string path = Environment.GetCommandLineArgs()[0] ;
 				path = path.Replace("\"","") ;
 				path = System.IO.Path.GetDirectoryName(path) ;
 				if(!path.EndsWith("\\"))
@@ -298,8 +297,8 @@ namespace BraraTia.Utils
 			// of being permanent.
 			MyStru.wFunc = 3;
 			// SHFileOperation expects pFrom to end in a double null; the marshalled string
-			// supplies a single terminator.
-			MyStru.pFrom = FileName;
+			// supplies the second terminator.
+			MyStru.pFrom = FileName + "\0";
 			MyStru.pTo   = "";
 			MyStru.fFlags= 0x40;//FOF_ALLOWUNDO;
 
@@ -353,7 +352,7 @@ namespace BraraTia.Utils
 		/// <returns></returns> 
 		public static byte[] GetFileBytes(string fileName)
 		{
-			FileStream pFileStream = new FileStream(fileName, FileMode.Open);
+			FileStream pFileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
 			BinaryReader r = new BinaryReader(pFileStream); 
 			// The cast to int limits this to files under 2 GB.
 			byte[] _Buffer = r.ReadBytes((int)pFileStream.Length); 
@@ -397,10 +396,11 @@ namespace BraraTia.Utils
 			try
 			{
 
-				// FileMode.Open with default sharing may fail when the file is in use; the
-				// exception escapes, and only the streams are closed.
-				fs1 = new FileStream(file1,FileMode.Open);
-				fs2 = new FileStream(file2,FileMode.Open);
+				// The files are opened for reading only, which a read-only file or one that is
+				// open for reading elsewhere allows. Another failure escapes, and only the streams
+				// are closed.
+				fs1 = new FileStream(file1,FileMode.Open,FileAccess.Read);
+				fs2 = new FileStream(file2,FileMode.Open,FileAccess.Read);
 				//先比较文件的大小
 				if(fs1.Length == fs2.Length)
 				{

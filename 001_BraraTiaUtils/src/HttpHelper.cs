@@ -293,6 +293,11 @@ namespace BraraTia.Utils
             {
                 c = Url.Length;
             }
+            // A dot in the query is not the file's: the last one before the '?' is taken.
+            if (b > c)
+            {
+                b = Url.LastIndexOf(".", c);
+            }
 
             if (a > b)
             {
@@ -318,7 +323,7 @@ namespace BraraTia.Utils
         /// <returns>bool</returns>
         public static bool IsValidUrl(string Url)
         {
-            Match m = Regex.Match(Url, @"http://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?");
+            Match m = Regex.Match(Url, @"^https?://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?$");
             return m.Success;
         }
 
@@ -331,15 +336,16 @@ namespace BraraTia.Utils
         {
             string RootPath;
             HttpRequest req = HttpContext.Current.Request;
-            RootPath = "http://" + req.Url.Host;
-            if (req.Url.Port != 80)
+            RootPath = req.Url.Scheme + "://" + req.Url.Host;
+            if (!req.Url.IsDefaultPort)
             {
                 RootPath = RootPath + ":" + req.Url.Port + "/";
             }
 
             if (req.ApplicationPath != "/")
             {
-                RootPath = RootPath + req.ApplicationPath + "/";
+                // ApplicationPath starts with its own '/'.
+                RootPath = RootPath.TrimEnd('/') + req.ApplicationPath + "/";
             }
             return RootPath;
         }
@@ -550,12 +556,14 @@ namespace BraraTia.Utils
             {
                 // 创建 Request, Response, 和 Reader
                 Request = WebRequest.Create(sUrl);
-                // The response stream is closed in finally, after the Bitmap has been built from
-                // it.
+                // The response stream is closed in finally, and a Bitmap reads its stream for as
+                // long as it lives, so it is built from a copy of the stream that stays open.
                 Response = Request.GetResponse();
 
                 //输出流
-                Image = new Bitmap(Response.GetResponseStream());
+                MemoryStream Copy = new MemoryStream();
+                Response.GetResponseStream().CopyTo(Copy);
+                Image = new Bitmap(Copy);
                 return Image;
             }
             catch
@@ -596,9 +604,11 @@ namespace BraraTia.Utils
                 int Index = strArray[i].IndexOf("=");
                 if (Index < 0)
                 {
-                    // Entries without '=' are added without checking for duplicates.
-                    // StringDictionary.Add throws ArgumentException when a key repeats.
-                    sDict.Add(strArray[i], "");
+                    // Entries without '=' keep the first of a repeated key too.
+                    if (!sDict.ContainsKey(strArray[i]))
+                    {
+                        sDict.Add(strArray[i], "");
+                    }
                 }
                 else
                 {
@@ -790,8 +800,9 @@ namespace BraraTia.Utils
                 if (c == null)
                 {
                     c = new HttpCookie(nameCookie, value.ToString());
-                    c.Expires = DateTime.MaxValue;
                 }
+                // A cookie read from the request carries no expiry, so it is set on both.
+                c.Expires = DateTime.MaxValue;
                 c.Values[nameSliced] = value.ToString();
                 context.Response.Cookies.Add(c);
             }
@@ -827,7 +838,8 @@ namespace BraraTia.Utils
 
         public static void DeleteCookie(string name)
         {
-            if (CanCookie)
+            // A cookie that the request carries is expired even when the test cookie is missing.
+            if (CanCookie || HttpContext.Current.Request.Cookies[name] != null)
             {
                 HttpCookie c = new HttpCookie(name);
                 // Sending an already-expired cookie with the same name makes the browser drop it.

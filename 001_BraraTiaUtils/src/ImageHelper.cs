@@ -146,9 +146,9 @@ namespace BraraTia.Utils
             int imageHeight = Convert.ToInt32(imageFromFile.Height * Percent);
 
             // GetThumbnailImage may return an embedded EXIF thumbnail upscaled, so large
-            // reductions can look blurry. The source image is never disposed here, and its file
-            // stays locked.
+            // reductions can look blurry. The source image is disposed, which frees its file.
             Image imgTmp = imageFromFile.GetThumbnailImage(imageWidth, imageHeight, _callback, IntPtr.Zero);
+            imageFromFile.Dispose();
 
             return imgTmp;
         }
@@ -189,6 +189,7 @@ namespace BraraTia.Utils
             Image.GetThumbnailImageAbort _callback = new Image.GetThumbnailImageAbort(ThumbnailCallback);
             
             Image imgTmp = imageFromFile.GetThumbnailImage(Width, Height, _callback, IntPtr.Zero);
+            imageFromFile.Dispose();
 
             return imgTmp;
         }
@@ -279,9 +280,10 @@ namespace BraraTia.Utils
             Api.DeleteDC(memdc);
          
 
-            // FromHbitmap copies the pixels, so the GDI handle in image stays allocated after this
-            // returns.
-            return Image.FromHbitmap(image);
+            // FromHbitmap copies the pixels, so the GDI handle in image is deleted after it.
+            Image captured = Image.FromHbitmap(image);
+            Api.DeleteObject(image);
+            return captured;
         }
 
       
@@ -432,9 +434,17 @@ namespace BraraTia.Utils
 
             // A watermark larger than the target is skipped and the unchanged source returned.
             if (tempImageWidth > imageWidth || tempImageHeight > imageHeight)
+            {
+                g.Dispose();
+                newBitmap.Dispose();
+                tempBitmap.Dispose();
                 return source;
+            }
 
-            tempBitmap = new Bitmap(tempBitmap, tempImageWidth, tempImageHeight);
+            // The loaded watermark is disposed once resized, which frees its file.
+            Bitmap loadedBitmap = tempBitmap;
+            tempBitmap = new Bitmap(loadedBitmap, tempImageWidth, tempImageHeight);
+            loadedBitmap.Dispose();
 
 
             //计算水印位置
@@ -463,7 +473,8 @@ namespace BraraTia.Utils
             int green;
 
             // Each pixel is brightened by 25 per channel, with channels near 255 left alone, and
-            // plotted as a 1px ellipse at the chosen alpha. Row 0 and column 0 are never drawn.
+            // plotted as a 1px ellipse at the chosen alpha, scaled by the pixel's own, so
+            // transparent parts stay transparent. Row 0 and column 0 are never drawn.
             for (int x = 1; x < tempImageWidth; x++)
             {
                 for (int y = 1; y < tempImageHeight; y++)
@@ -479,13 +490,16 @@ namespace BraraTia.Utils
                         green += 25;
                     if (blue + 25 < 255)
                         blue += 25;
-                    g.DrawEllipse(new Pen(new SolidBrush(Color.FromArgb(tempOpacity, red, green, blue))), tempMarginX + x, tempMarginY + y, 1, 1);
+                    using (SolidBrush brush = new SolidBrush(Color.FromArgb(tempOpacity * tmpColor.A / 255, red, green, blue)))
+                    using (Pen pen = new Pen(brush))
+                        g.DrawEllipse(pen, tempMarginX + x, tempMarginY + y, 1, 1);
                 }
             }
 
             source = newBitmap;
 
             g.Dispose();
+            tempBitmap.Dispose();
 
             return source;
         }

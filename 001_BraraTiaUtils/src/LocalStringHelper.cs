@@ -404,8 +404,8 @@ namespace BraraTia.Utils
                     dwMapFlags |= LCMAP_LOWERCASE;
                     break;
                 case ConversionType.ProperCase:
-                    // cannot combine this one with the rest
-                    dwMapFlags = 0;// not needed because have to check afterwards
+                    // No case flag here: ProperCaseString does the casing afterwards, with the
+                    // Chinese flags set above.
                     break;
             }
 
@@ -623,9 +623,9 @@ namespace BraraTia.Utils
                 //递归调用函数转换成对应的汉字串
                 s += LongToChinese(high,Mode) + Quantifier[Mode][lev];
 
-                // 零 is inserted only when low is at least two levels below lev, so 1050 gives
-                // 壹仟零伍拾 while 1500 gives 壹仟伍佰.
-                if (low > 0 && (GetLevel(low) - lev) > 1)
+                // 零 is inserted when low lacks the digit just below high's unit, so 1050 gives
+                // 壹仟零伍拾 while 1500 gives 壹仟伍佰, and 105000000 gives 壹億零伍佰萬.
+                if (low > 0 && low < levNumbers[lev] / 10)
                 {
                     s += sNumber[Mode][0];
                 }

@@ -96,7 +96,7 @@ namespace BraraTia.Utils
             // Both names are checked first, so a value holding characters like & | < > ^ " % or a
             // line break never reaches the command line; the call then returns without doing
             // anything or reporting it.
-            string sExecute = "sc config  smartservice {0}= {1}";
+            string sExecute = "sc config {0} depend= {1}";
             sExecute = string.Format(sExecute, serviceName, depend);
             DosHelper.ExecuteCommand(sExecute);
            

@@ -185,9 +185,15 @@ namespace BraraTia.Utils
         public void Stop()
         {
             Running = false;
-            ListenerEvent.Close();
+            // Stop runs again on the listener thread that it wakes; only the first call closes
+            // the socket, which ends the pending accept, and raises ListenerStopped.
+            Socket stopped = Interlocked.Exchange(ref listener, null);
+            if (stopped == null)
+                return;
+            ListenerEvent.Set();
+            stopped.Close();
             // The listening socket is passed here, not a client socket.
-            OnListenerStopped(listener);
+            OnListenerStopped(stopped);
         }
 
 
@@ -208,18 +214,25 @@ namespace BraraTia.Utils
             }
             try
             {
-                if (listener != null)
+                try
                 {
-                    handler = listener.EndAccept(ar);
-                    // Only one accept is pending at a time, so these increments never run at the
-                    // same time. The count covers all accepted sockets since construction or the
-                    // last Dispose.
-                    m_CurrentConnected++;
-                    // Connect handlers run before Set, so the next accept is posted only after
-                    // they return.
-                    OnListenerAccept(handler);
+                    if (listener != null)
+                    {
+                        handler = listener.EndAccept(ar);
+                        // Only one accept is pending at a time, so these increments never run at the
+                        // same time. The count covers all accepted sockets since construction or the
+                        // last Dispose.
+                        m_CurrentConnected++;
+                        // Connect handlers run before Set, so the next accept is posted only after
+                        // they return.
+                        OnListenerAccept(handler);
+                    }
                 }
-                ListenerEvent.Set();
+                finally
+                {
+                    // A failed accept or a throwing Connect handler still wakes the listener thread.
+                    ListenerEvent.Set();
+                }
             }
             catch
             {

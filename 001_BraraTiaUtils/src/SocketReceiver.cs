@@ -150,6 +150,7 @@ namespace BraraTia.Utils
 		private string lastExceptionMessage = "";
 		private bool Disposed = false;
 		private ReceiveMode _Mode;
+		private Decoder decoder = null;
 
 		private int timeOut = 0;
 		#endregion
@@ -205,6 +206,8 @@ namespace BraraTia.Utils
 			this.Running = true;
 			this.receivedMessage = "";
 			this.receivedBytes = null;
+			// One decoder for the whole run keeps a character whose bytes span two reads.
+			this.decoder = ByteEncode.GetDecoder();
 			StateObject state = null;
 			while (this.Running == true)
 			{
@@ -244,11 +247,11 @@ namespace BraraTia.Utils
 					break;
 				}
 
-				// With TimeOut > 0 the loop may go on and issue another BeginReceive while the
-				// previous one is still pending.
+				// With TimeOut > 0 an idle connection keeps its one pending receive: the wait goes
+				// on, looking at Running and Disposed after each TimeOut.
 				if (TimeOut > 0)
 				{
-					ReceiverDone.WaitOne(TimeOut, false);
+					while (!ReceiverDone.WaitOne(TimeOut, false) && this.Running && !Disposed) { }
 				}
 				else
 				{
@@ -309,8 +312,8 @@ namespace BraraTia.Utils
 			{
 				try
 				{
-					// A failed EndReceive disposes the receiver, which closes the socket and ends
-					// the loop.
+					// A failed EndReceive disposes the receiver, which closes the socket, wakes the
+					// loop and ends it.
 					bytesRead = handler.EndReceive(ar);
 				}
 				catch
@@ -329,9 +332,10 @@ namespace BraraTia.Utils
 				switch (this.Mode)
 				{
 					case ReceiveMode.String:
-						// Each chunk is decoded on its own with ByteEncode, so a multi-byte
-						// character split across two reads decodes wrongly.
-						stateObject.Message.Append(ByteEncode.GetString(buffer, 0, bytesRead));
+						// The run's decoder keeps the first bytes of a character split across two
+						// reads until the rest arrives.
+						char[] chars = new char[ByteEncode.GetMaxCharCount(bytesRead)];
+						stateObject.Message.Append(chars, 0, decoder.GetChars(buffer, 0, bytesRead, chars, 0));
 						this.receivedMessage = stateObject.Message.ToString();
 						// The message builder is emptied after every chunk; each event carries
 						// only the text of one read.
@@ -340,10 +344,10 @@ namespace BraraTia.Utils
 						OnDataArrival(handler, this.receivedMessage);
 						break;
 					case ReceiveMode.Byte:
-						// The whole buffer is passed, not just bytesRead bytes; the handler gets
-						// no length, and the bytes past bytesRead are zero.
-						this.receivedBytes = buffer;
-						OnDataArrival(handler, buffer);
+						// Only the bytesRead bytes that arrived are passed.
+						this.receivedBytes = new byte[bytesRead];
+						Array.Copy(buffer, this.receivedBytes, bytesRead);
+						OnDataArrival(handler, this.receivedBytes);
 						break;
 				}
 			}
@@ -357,8 +361,15 @@ namespace BraraTia.Utils
 			{
 				this.Stop();
 			}
-			// Wakes the loop in Start so that it issues the next receive.
-			ReceiverDone.Set();
+			// Wakes the loop in Start so that it issues the next receive. Dispose may already have
+			// closed and cleared the event.
+			lock (this)
+			{
+				if (ReceiverDone != null)
+				{
+					ReceiverDone.Set();
+				}
+			}
 		}
 		#endregion
 
@@ -384,13 +395,19 @@ namespace BraraTia.Utils
 
 		public void Dispose()
 		{
-			// Stop runs first so the loop thread is ended before the event and socket it uses are
-			// released.
+			// Disposed is set first, so a callback or loop that checks it returns early; Stop then
+			// ends the loop thread before the event and socket it uses are released.
+			Disposed = true;
 			this.Stop();
-			if (ReceiverDone != null)
+			lock (this)
 			{
-				ReceiverDone.Close();
-				ReceiverDone = null;
+				if (ReceiverDone != null)
+				{
+					// Wakes a Start that was called directly and waits for the callback.
+					ReceiverDone.Set();
+					ReceiverDone.Close();
+					ReceiverDone = null;
+				}
 			}
 			if (receiver != null)
 			{
@@ -402,8 +419,6 @@ namespace BraraTia.Utils
 				catch { }
 				receiver = null;
 			}
-			// Set last; the loop and the callback check it to return early.
-			Disposed = true;
 		}
 		#endregion
 	}

@@ -104,18 +104,20 @@ namespace BraraTia.Utils
 			{
 				if (t != null)
 				{
-					// Only the reference is dropped; a previous send thread may still be running
-					// and sharing Data and SenderDone.
+					// Only the reference is dropped; a previous send thread may still be running.
 					t = null;
 				}
-				t = new Thread(new ThreadStart(Send));
+				// Each thread sends its own data, one send at a time, so a second Send neither
+				// replaces the first one's data nor shares its SenderDone.
+				byte[] data = Data;
+				t = new Thread(delegate() { lock (this) { this.Data = data; Send(); } });
 				t.Start();
 			}
 			else
 			{
 				Running = true;
-				// Running is cleared by SendCallback or by empty data; if a timed wait ends before
-				// the callback, Send runs again and sends the same data again.
+				// Running is cleared by SendCallback, by empty data or by a timed wait that ends
+				// before the callback, so the data is sent once.
 				while (Running == true)
 				{
 					Send();
@@ -139,7 +141,10 @@ namespace BraraTia.Utils
 
 			if (TimeOut > 0)
 			{
-				SenderDone.WaitOne(TimeOut, true);
+				if (!SenderDone.WaitOne(TimeOut, true))
+				{
+					Running = false;
+				}
 			}
 			else
 			{
@@ -152,8 +157,15 @@ namespace BraraTia.Utils
 
 			if (s != null)
 			{
-				bytesSent = s.EndSend(ar);
-				OnSent(bytesSent);
+				// A reset or closed socket fails the send: nothing is counted, and the event is
+				// still set below.
+				try
+				{
+					bytesSent = s.EndSend(ar);
+					OnSent(bytesSent);
+				}
+				catch (SocketException) { }
+				catch (ObjectDisposedException) { }
 			}
 			// Cleared in every case, so the blocking loop ends after one completed send.
 			Running = false;

@@ -299,6 +299,7 @@ namespace BraraTia.Utils
 			if(IsEmptyString(StartWith))
 			{
 				Start = 0;
+				StartWith = "";
 			}
 			else
 			{
@@ -370,7 +371,8 @@ namespace BraraTia.Utils
 
 				s = Replace(s,Start,End-Start,"");
 
-				Start = s.IndexOf(StartWith,Start+1);
+				// The next span may start right where this one was cut out.
+				Start = s.IndexOf(StartWith,Start);
 			}
 
 			return s;
@@ -397,8 +399,9 @@ namespace BraraTia.Utils
 				{
 					int cnt = GetLineCount(Src);
 
+					// A span of cnt lines holds cnt - 1 line breaks, and keeps just those.
 					string NewLine = System.Environment.NewLine;
-					for(int i = 0; i < cnt;i++)
+					for(int i = 1; i < cnt;i++)
 					{
 						Value += NewLine;
 					}
@@ -407,7 +410,8 @@ namespace BraraTia.Utils
 				// found.
 				s = s.Replace(Src,Value);
 
-				Start = s.IndexOf(StartWith,Start+1);
+				// The search goes on after the kept line breaks, where the next span may start.
+				Start = s.IndexOf(StartWith,Start+Value.Length);
 			}
 
 			return s;
@@ -463,7 +467,8 @@ namespace BraraTia.Utils
 			if(StartIndex <0)
 				return null;
 
-			if( (Eression==null) || (StartIndex >= Eression.Length) )
+			// An empty string from StartIndex 0 has nothing to replace and comes back as it is.
+			if( (Eression==null) || (StartIndex > 0 && StartIndex >= Eression.Length) )
 				return null;
 
 			if(StartIndex > 0)

@@ -153,8 +153,9 @@ namespace BraraTia.Utils
             {
                 System.Random ro = new System.Random(RandSeek);
                 // Next(1, maxValue) throws when maxValue is below 1, so callers must pass at least
-                // 1. With maxValue 1 it always returns 1, and the remainder then gives 0.
-                RetVal = ro.Next(1, maxValue) * System.Environment.TickCount;
+                // 1. With maxValue 1 it always returns 1, and the remainder then gives 0. The
+                // product is taken as a long without its sign, so the remainder is never negative.
+                RetVal = (int)(System.Math.Abs((long)ro.Next(1, maxValue) * System.Environment.TickCount) % maxValue);
                 RetVal = RetVal % maxValue;
             }
             return RetVal;

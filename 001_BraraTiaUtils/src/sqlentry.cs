@@ -71,6 +71,9 @@ namespace BraraTia.Utils
             {
                 if (cn == null)
                     return false;
+                // An open connection, inside a transaction say, stays open.
+                if (cn.State == ConnectionState.Open)
+                    return true;
 
                 try
                 {
@@ -662,15 +665,18 @@ namespace BraraTia.Utils
             SqlCommand cmd;
 
             //Update BLOB Data TEXTPTR
-            String sql = String.Format("UPDATETEXT {0}.{1} @Pointer @Offset 0 @Bytes", tableName, BlobField);
+            String sql = String.Format("UPDATETEXT {0}.{1} @Pointer @Offset @Delete @Bytes", tableName, BlobField);
             cmd = new SqlCommand(sql, cn);
             SqlParameter param_Pointer = cmd.Parameters.Add("@Pointer", SqlDbType.Binary, 16);
             param_Pointer.Value = pointer;
             SqlParameter param_Offset = cmd.Parameters.Add("@Offset", SqlDbType.Int);
             param_Offset.Value = 0;
+            // The first chunk replaces the one-byte placeholder that SaveBlob inserted.
+            SqlParameter param_Delete = cmd.Parameters.Add("@Delete", SqlDbType.Int);
+            param_Delete.Value = 1;
             SqlParameter param_Bytes = cmd.Parameters.Add("@Bytes", SqlDbType.Image, BufferLen);
 
-            FileStream fs = new FileStream(FileName, FileMode.Open);
+            FileStream fs = new FileStream(FileName, FileMode.Open, FileAccess.Read);
             BinaryReader br = new BinaryReader(fs);
             byte[] chunk;
             int offset = 0;
@@ -682,11 +688,11 @@ namespace BraraTia.Utils
                 size += chunk.Length;
                 param_Bytes.Value = chunk;
                 cmd.ExecuteNonQuery();
+                param_Delete.Value = 0;
                 offset += BufferLen;
                 param_Offset.Value = offset;
                 chunk = br.ReadBytes(BufferLen);
             }
-            HttpContext.Current.Response.Write(size.ToString());
             br.Close();
             fs.Close();
         }
@@ -695,20 +701,22 @@ namespace BraraTia.Utils
         {
             string sql = "Select {0} From {1} Where {2}={3}";
             sql = String.Format(sql, BlobField, tableName, IdField, IdValue);
-            SqlCommand cmd = new SqlCommand(sql, cn);
-            SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.SingleResult);
-            if (dr.Read())
+            using (SqlCommand cmd = new SqlCommand(sql, cn))
+            using (SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.SingleResult))
             {
-                FileStream fs = new FileStream(SaveTo, FileMode.Create);
-                BinaryWriter bw = new BinaryWriter(fs);
-                byte[] blob = dr[0] as byte[];
-                bw.Write(blob, 0, blob.Length);
-                bw.Close();
-                fs.Close();
-                return true;
+                if (dr.Read())
+                {
+                    FileStream fs = new FileStream(SaveTo, FileMode.Create);
+                    BinaryWriter bw = new BinaryWriter(fs);
+                    byte[] blob = dr[0] as byte[];
+                    bw.Write(blob, 0, blob.Length);
+                    bw.Close();
+                    fs.Close();
+                    return true;
+                }
+                else
+                    return false;
             }
-            else
-                return false;
         }
 
         public string GetKeyField(String tableName)
@@ -1159,7 +1167,11 @@ namespace BraraTia.Utils
         {
             string sql = "USE master;EXEC sp_helpserver '{0}'";
             sql = String.Format(sql, System.Net.Dns.GetHostName());
-            return GetValue(sql).ToString();
+            // USE switches the connection to master; it goes back to its own database after.
+            string database = cn.Database;
+            string name = GetValue(sql).ToString();
+            cn.ChangeDatabase(database);
+            return name;
         }
 
         public void CloseIdentity(string tableName)

@@ -3,6 +3,8 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Web;
 using BraraTia.Utils;
 using Xunit;
@@ -42,6 +44,16 @@ namespace BraraTia.Utils.Tests
             Assert.Equal(0, StringHelper.IndexOf("abcabc", "ABC", true));
             Assert.Equal(-1, StringHelper.IndexOf("abc", "c", 3));
             Assert.Equal("b", StringHelper.Mid("[a]<b>", "<", ">"));
+            Assert.Equal("ab", StringHelper.Mid("ab>c", null, ">"));
+        }
+
+        [Fact]
+        public void MarkedSpansAreRemovedUpToTheEnd()
+        {
+            Assert.Equal("a", StringHelper.Remove("a<b><c>", "<", ">"));
+            Assert.Equal("a", StringHelper.Remove("a<b><c>", "<", ">", false));
+            Assert.Equal("x\ny", StringHelper.Remove("x<a\nb>y<c>", "<", ">", true).Replace("\r", ""));
+            Assert.Equal("", StringHelper.Replace("", "a", "b"));
         }
 
         [Fact]
@@ -93,6 +105,8 @@ namespace BraraTia.Utils.Tests
         {
             Assert.Equal("零", LocalStringHelper.FormatNumber(0, 0));
             Assert.Equal("负壹萬零伍", LocalStringHelper.FormatNumber(-10005, 0));
+            Assert.Equal("壹億零伍佰萬", LocalStringHelper.FormatNumber(105000000, 0));
+            Assert.Equal("壹億伍仟萬", LocalStringHelper.FormatNumber(150000000, 0));
             Assert.Equal("壹拾贰圆叁角伍分", LocalStringHelper.FormatCurrency(12.35, 0));
             Assert.Equal("贰圆", LocalStringHelper.FormatCurrency(1.999, 0));
             Assert.Equal("负叁圆伍角", LocalStringHelper.FormatCurrency(-3.5, 0));
@@ -160,10 +174,128 @@ namespace BraraTia.Utils.Tests
             receiver.Dispose();
         }
 
+        private static Socket[] ConnectedPair()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Socket client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            client.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+            Socket server = listener.AcceptSocket();
+            listener.Stop();
+            return new Socket[] { client, server };
+        }
+
+        private static string ReadAll(Socket socket, int count)
+        {
+            byte[] data = new byte[count];
+            int read = 0, n;
+            socket.ReceiveTimeout = 5000;
+            while (read < count && (n = socket.Receive(data, read, count - read, SocketFlags.None)) > 0)
+                read += n;
+            return Encoding.UTF8.GetString(data, 0, read);
+        }
+
+        [Fact]
+        public void SocketSenderSendsEachDataOnce()
+        {
+            Socket[] pair = ConnectedPair();
+            SocketSender sender = new SocketSender(pair[0]);
+            sender.ByteEncode = Encoding.UTF8;
+            sender.Send("A");
+            sender.Send("B");
+            char[] got = ReadAll(pair[1], 2).ToCharArray();
+            Array.Sort(got);
+            Assert.Equal("AB", new string(got));
+
+            // A blocking send that outlasts its timeout returns, and its data goes out once.
+            byte[] big = new byte[32 << 20];
+            sender.ThreadMode = false;
+            sender.TimeOut = 100;
+            Assert.True(Task.Run(() => sender.Send(big)).Wait(10000));
+            Assert.Equal(big.Length, ReadAll(pair[1], big.Length).Length);
+            Thread.Sleep(300);
+            Assert.Equal(0, pair[1].Available);
+            sender.Dispose();
+            pair[1].Close();
+        }
+
+        [Fact]
+        public void SocketReceiverHandsOnWhatArrives()
+        {
+            Socket[] pair = ConnectedPair();
+            SocketReceiver bytes = new SocketReceiver(pair[1], 1024, SocketReceiver.ReceiveMode.Byte);
+            bytes.PersistRunning = false;
+            pair[0].Send(new byte[] { 1, 2, 3 });
+            bytes.Start();
+            Assert.Equal(new byte[] { 1, 2, 3 }, bytes.ReceivedBytes);
+
+            // A character split across two reads of four bytes each.
+            SocketReceiver text = new SocketReceiver(pair[1], 4);
+            text.ByteEncode = Encoding.UTF8;
+            string got = "";
+            text.DataArrival += delegate(object s, SocketReceiver.ReceiveEventArgs e) { got += e.Message; };
+            pair[0].Send(Encoding.UTF8.GetBytes("审批流程"));
+            pair[0].Shutdown(SocketShutdown.Send);
+            text.Start();
+            Assert.Equal("审批流程", got);
+
+            // An idle connection with a timeout keeps one receive, so nothing arrives after Start ends.
+            pair = ConnectedPair();
+            SocketReceiver timed = new SocketReceiver(pair[1]);
+            timed.TimeOut = 100;
+            timed.PersistRunning = false;
+            int arrivals = 0;
+            timed.DataArrival += delegate(object s, SocketReceiver.ReceiveEventArgs e) { arrivals++; };
+            Task run = Task.Run(() => timed.Start());
+            Thread.Sleep(600);
+            pair[0].Send(new byte[] { 65 });
+            Assert.True(run.Wait(5000));
+            pair[0].Send(new byte[] { 66 });
+            Thread.Sleep(300);
+            Assert.Equal(1, arrivals);
+            timed.Dispose();
+            pair[0].Close();
+        }
+
+        [Fact]
+        public void SocketListenerGoesOnAfterAFailedHandlerAndStops()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            SocketListener listener = new SocketListener(port);
+            int accepted = 0, stopped = 0;
+            listener.Connect += delegate(object s, SocketListener.ListenerEventArgs e)
+            {
+                e.Handler.Close();
+                if (Interlocked.Increment(ref accepted) == 1)
+                    throw new InvalidOperationException();
+            };
+            listener.ListenerStopped += delegate { Interlocked.Increment(ref stopped); };
+            listener.RunThread();
+            IPAddress address = Array.Find(Dns.GetHostEntry(Dns.GetHostName()).AddressList, a => a.AddressFamily == AddressFamily.InterNetwork);
+            for (int i = 1; i <= 2; i++)
+            {
+                new TcpClient().Connect(address, port);
+                for (int wait = 0; wait < 50 && accepted < i; wait++)
+                    Thread.Sleep(100);
+                Assert.Equal(i, accepted);
+            }
+            listener.Stop();
+            Thread.Sleep(300);
+            Assert.Throws<SocketException>(() => new TcpClient().Connect(address, port));
+            Assert.Equal(1, stopped);
+            listener.Dispose();
+        }
+
         private class AgentRequest : System.Web.Hosting.SimpleWorkerRequest
         {
             private string agent;
+            private int port = 80;
             public AgentRequest(string agent) : base("/", Path.GetTempPath(), "flow.aspx", "a=1&b=&c", TextWriter.Null) { this.agent = agent; }
+            public AgentRequest(string app, int port) : base(app, Path.GetTempPath(), "flow.aspx", "", TextWriter.Null) { this.port = port; }
+            public override int GetLocalPort() { return port; }
             public override string GetKnownRequestHeader(int index)
             {
                 return index == HeaderUserAgent ? agent : base.GetKnownRequestHeader(index);
@@ -179,6 +311,10 @@ namespace BraraTia.Utils.Tests
             Assert.Equal("1", query["a"]);
             Assert.Equal("", query["b"]);
             Assert.True(query.ContainsKey("c"));
+            Assert.True(HttpHelper.ParseUrlQuery("a&&a&").ContainsKey("a"));
+            HttpContext.Current = new HttpContext(new AgentRequest("/app", 8080));
+            Assert.Equal("http://127.0.0.1:8080/app/", HttpHelper.GetUrlRoot());
+            HttpContext.Current = null;
             Assert.Equal("#FF0000", HttpHelper.ToHtmlColor(System.Drawing.Color.Red));
             Assert.True(HttpHelper.IsValidMail("admin@example.com"));
             Assert.False(HttpHelper.IsValidMail("admin"));
@@ -199,6 +335,9 @@ namespace BraraTia.Utils.Tests
             Assert.Equal("", HttpHelper.GetUrlFileExtension("http://www.a.com"));
             Assert.Equal("aspx", HttpHelper.GetUrlFileExtension("http://www.a.com/list.aspx?id=1"));
             Assert.Equal("aspx", HttpHelper.GetUrlFileExtension("x/y.aspx"));
+            Assert.Equal("aspx", HttpHelper.GetUrlFileExtension("http://www.a.com/list.aspx?file=a.txt"));
+            Assert.True(HttpHelper.IsValidUrl("https://www.a.com/list.aspx"));
+            Assert.False(HttpHelper.IsValidUrl("see http://www.a.com"));
         }
 
         [Fact]
@@ -224,6 +363,12 @@ namespace BraraTia.Utils.Tests
             FileHelper.CopyFile(a, Path.Combine(dir, "b.txt"));
             Assert.Equal(2, FileHelper.GetFilesCount(dir));
             Assert.Equal(File.ReadAllBytes(a), FileHelper.GetFileBytes(Path.Combine(dir, "b.txt")));
+            // A file that is open for reading elsewhere is read and compared.
+            using (new FileStream(a, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Equal(File.ReadAllBytes(a), FileHelper.GetFileBytes(a));
+                Assert.True(FileHelper.IsSameFile(a, Path.Combine(dir, "b.txt")));
+            }
             Directory.CreateDirectory(Path.Combine(dir, "sub"));
             FileHelper.CopyFile(a, Path.Combine(dir, "sub"));
             Assert.Equal(3, FileHelper.GetFilesCount(dir));
