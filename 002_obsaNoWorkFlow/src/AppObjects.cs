@@ -257,15 +257,11 @@ namespace obsaNo.WorkFlow
                             }
                             else if (proinfo.PropertyType == typeof(decimal))
                             {
-                                // Boxed int 0 is not a decimal, so SetValue throws here for a
-                                // decimal property.
-                                proinfo.SetValue(t, 0, null);
+                                proinfo.SetValue(t, 0m, null);
                             }
                             else if (proinfo.PropertyType == typeof(double))
                             {
-                                // Boxed int 0 is not a double, so SetValue throws here for a
-                                // double property.
-                                proinfo.SetValue(t, 0, null);
+                                proinfo.SetValue(t, 0d, null);
                             }
                             else if (proinfo.PropertyType == typeof(string))
                             {
@@ -281,6 +277,7 @@ namespace obsaNo.WorkFlow
         //数据字典表
         private static List<Dict> _dictList = new List<Dict>();
         private static Boolean _dictListIsLoad = false;
+        private static readonly object _dictLock = new object();
 
         /// <summary>
         /// 读取字典信息
@@ -289,9 +286,8 @@ namespace obsaNo.WorkFlow
         {
             get
             {
-                // Locks the initial list object; after the first load _dictList is a new list, so
-                // this and later locks may use different objects.
-                lock (_dictList)
+                // One lock object for every use, since _dictList is replaced by the first load.
+                lock (_dictLock)
                 {
                     if (!_dictListIsLoad)
                     {
@@ -311,7 +307,7 @@ namespace obsaNo.WorkFlow
         /// <returns>字典内容</returns>
         public static List<Dict> GetDict(int AppId, string Type)
         {
-            lock (_dictList)
+            lock (_dictLock)
             {
                 // An empty Type returns every entry for the AppId; a null Type matches only
                 // entries whose Type is null.
@@ -335,7 +331,7 @@ namespace obsaNo.WorkFlow
         /// <returns>返回字典实体类</returns>
         public static Dict FindDictItem(int AppId, string Type, int Id, string Name)
         {
-            lock (_dictList)
+            lock (_dictLock)
             {
                 // A positive Id takes priority; Name is only used when Id is 0 or negative.
                 // Returns null when nothing matches.
@@ -356,7 +352,7 @@ namespace obsaNo.WorkFlow
         /// <param name="Type">类型</param>
         public static void ReLoadDict(int AppId, string Type)
         {
-            lock (_dictList)
+            lock (_dictLock)
             {
                 string SQLText = string.Format("Select * From [dbo].[Share_Type] Where AppId={0}", AppId);
                 if (Type != "")

@@ -47,9 +47,10 @@ namespace obsaNo.WorkFlow
 		}
 		private void btnOk_Click(object sender, System.EventArgs e)
 		{
-			// Filter changes only on OK. Cancel closes through CancelButton and leaves the value
-			// that was passed in.
-			Filter = this.filterControl1.FilterString;
+			// Filter changes only on OK, and only when the control was given it with a schema.
+			// Cancel closes through CancelButton and leaves the value that was passed in.
+			if (TableSchema!=null)
+				Filter = this.filterControl1.FilterString;
 			this.DialogResult = DialogResult.OK;
 			this.Close();
 		}

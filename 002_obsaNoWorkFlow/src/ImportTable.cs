@@ -273,7 +273,7 @@ namespace obsaNo.WorkFlow
 										{
 											if(TypeHelper.IsInteger(BranchId[l]))
 											{
-												Dict iType=AppObjects.FindDictItem(int.Parse(Tools.AppId),"BranchCorp",0,valueMap[SourceColumns[i]].ToString());
+												Dict iType=AppObjects.FindDictItem(int.Parse(Tools.AppId),"BranchCorp",int.Parse(BranchId[l]),BranchId[l]);
 												if(iType!=null)
 												{
 													if(idt!="")

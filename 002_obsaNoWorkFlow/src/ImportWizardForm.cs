@@ -181,11 +181,16 @@ namespace obsaNo.WorkFlow
 
         /// <summary>
         /// Mapping, cached columns, preview rows and filter all belong to the previous sheet. They
-        /// are cleared so GetSourceColumns and BindGrid reload them for the new one.
+        /// are cleared so GetSourceColumns and BindGrid reload them for the new one, and the new
+        /// sheet must be mapped before the wizard goes on.
         /// </summary>
         private void ddlTables_SelectedIndexChanged(object sender, EventArgs e)
         {
             this.SourceColumns = null;
+            this.MapFields = null;
+            this.pictureBox2.Visible = true;
+            this.pictureBox3.Visible = false;
+            this.wizardPage2.AllowNext = false;
             if (this.FullMapFields != null)
             {
                 this.FullMapFields.Clear();
@@ -203,6 +208,23 @@ namespace obsaNo.WorkFlow
             }
             this.Filter = "";
             this.SourceTableSchema = Tools.GetDataTableSchema(this.beFile.Text, this.ddlTables.SelectedItem.ToString());
+        }
+
+        /// <summary>
+        /// Closing the form stops a running import and waits for its thread, which reports to the
+        /// form until it ends.
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if ((this.tImport != null) && this.tImport.IsAlive)
+            {
+                this.c.Stop();
+                while (!this.tImport.Join(10))
+                {
+                    Application.DoEvents();
+                }
+            }
+            base.OnFormClosing(e);
         }
 
         protected override void Dispose(bool disposing)
@@ -547,8 +569,17 @@ namespace obsaNo.WorkFlow
             if (flag)
             {
                 // Selecting the first entry raises SelectedIndexChanged, which resets state and
-                // loads that sheet's schema.
-                this.ddlTables.SelectedIndex = 0;
+                // loads that sheet's schema. When the new file's first entry has the name that is
+                // chosen already, such as "csv", it is chosen still and nothing is raised, so the
+                // handler is called here.
+                if (this.ddlTables.SelectedIndex == 0)
+                {
+                    this.ddlTables_SelectedIndexChanged(this.ddlTables, EventArgs.Empty);
+                }
+                else
+                {
+                    this.ddlTables.SelectedIndex = 0;
+                }
                 this.btnMapFields.Enabled = true;
                 this.btnSetFilter.Enabled = true;
                 this.wizardPage1.AllowNext = true;

@@ -91,9 +91,8 @@ namespace obsaNo.WorkFlow
                     var temp = newStr.Substring(i, index - i);
                     if (IsProvince(temp))
                     {
-                        // Only the 省 character is removed; the province name itself stays in the
-                        // result.
-                        newStr = newStr.Substring(0, index) + newStr.Substring(index + 1);
+                        // The province name goes with its 省.
+                        newStr = newStr.Substring(0, i) + newStr.Substring(index + 1);
                         break;
                     }
                 }
@@ -113,8 +112,8 @@ namespace obsaNo.WorkFlow
                     {
                         // Always false since indexS is inside the string; the break never fires.
                         if (newStr.Length < indexS + 1) break;
-                        // Only the first 市 is removed; the city name before it stays.
-                        newStr = newStr.Substring(0, indexS) + newStr.Substring(indexS + 1);
+                        // The city name goes with the first 市.
+                        newStr = newStr.Substring(0, i) + newStr.Substring(indexS + 1);
                         break;
                     }
                 }

@@ -12,7 +12,7 @@ namespace obsaNo.WorkFlow
 
         public static string GetDateCompare(string field, string compare, DateTime date)
         {
-            string sqlstr = "CONVERT(varchar(15),{0},20){1}'{2}'";
+            string sqlstr = "CONVERT(varchar(16),{0},20){1}'{2}'";
             sqlstr = string.Format(sqlstr, field, compare, date.ToString("yyyy-MM-dd HH:mm"));
             return sqlstr;
         }
@@ -92,6 +92,8 @@ namespace obsaNo.WorkFlow
 
             else if (Value is DBNull)
                 s = "null";
+            else if (Value is DateTime || Value is bool)
+                s = GetSqlValue(Value);
 
             strSql = "Update {0} Set {1} = {2}";
             strSql = string.Format(strSql, TableName, Field, s);
@@ -186,6 +188,8 @@ namespace obsaNo.WorkFlow
         public static string GetDateFilter(string fieldName, DateMode mode)
         {
             DateTime time = DateTime.Now;
+            // Weeks run from Monday to Sunday, so Sunday is day 7 of its week, not day 0.
+            int day = time.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)time.DayOfWeek;
             string strFilter = "";
             if (mode == DateMode.Today)
             {
@@ -197,21 +201,21 @@ namespace obsaNo.WorkFlow
             }
             else if (mode == DateMode.ThisWeek)
             {
-                strFilter = string.Format("CONVERT(varchar(10),{0},20)", fieldName) + ">=" + SqlHelper.SqlStr(time.AddDays(-((int)time.DayOfWeek - 1)).ToString("yyyy-MM-dd"));
+                strFilter = string.Format("CONVERT(varchar(10),{0},20)", fieldName) + ">=" + SqlHelper.SqlStr(time.AddDays(-(day - 1)).ToString("yyyy-MM-dd"));
                 strFilter += " And ";
-                strFilter += string.Format("CONVERT(varchar(10),{0},20)", fieldName) + "<=" + SqlHelper.SqlStr(time.AddDays(7 - (int)time.DayOfWeek).ToString("yyyy-MM-dd"));
+                strFilter += string.Format("CONVERT(varchar(10),{0},20)", fieldName) + "<=" + SqlHelper.SqlStr(time.AddDays(7 - day).ToString("yyyy-MM-dd"));
             }
             else if (mode == DateMode.PrevWeek)
             {
-                strFilter = string.Format("CONVERT(varchar(10),{0},20)", fieldName) + ">=" + SqlHelper.SqlStr(time.AddDays(-((int)time.DayOfWeek + 7)).ToString("yyyy-MM-dd"));
+                strFilter = string.Format("CONVERT(varchar(10),{0},20)", fieldName) + ">=" + SqlHelper.SqlStr(time.AddDays(-(day + 6)).ToString("yyyy-MM-dd"));
                 strFilter += " And ";
-                strFilter += string.Format("CONVERT(varchar(10),{0},20)", fieldName) + "<=" + SqlHelper.SqlStr(time.AddDays(-((int)time.DayOfWeek + 1)).ToString("yyyy-MM-dd"));
+                strFilter += string.Format("CONVERT(varchar(10),{0},20)", fieldName) + "<=" + SqlHelper.SqlStr(time.AddDays(-day).ToString("yyyy-MM-dd"));
             }
             else if (mode == DateMode.NextWeek)
             {
-                strFilter = string.Format("CONVERT(varchar(10),{0},20)", fieldName) + ">=" + SqlHelper.SqlStr(time.AddDays(-(int)time.DayOfWeek + 8).ToString("yyyy-MM-dd"));
+                strFilter = string.Format("CONVERT(varchar(10),{0},20)", fieldName) + ">=" + SqlHelper.SqlStr(time.AddDays(-day + 8).ToString("yyyy-MM-dd"));
                 strFilter += " And ";
-                strFilter += string.Format("CONVERT(varchar(10),{0},20)", fieldName) + "<=" + SqlHelper.SqlStr(time.AddDays(-(int)time.DayOfWeek + 14).ToString("yyyy-MM-dd"));
+                strFilter += string.Format("CONVERT(varchar(10),{0},20)", fieldName) + "<=" + SqlHelper.SqlStr(time.AddDays(-day + 14).ToString("yyyy-MM-dd"));
             }
             else if (mode == DateMode.ThisMonth)
             {

@@ -276,11 +276,11 @@ namespace obsaNo.WorkFlow
 		public virtual bool GoNext(string Filter)
 		{
 			if (Filter != "")
-				Filter += " And {0}>{1}";
+				Filter = "(" + Filter + ") And {0}>{1}";
 			else
 				Filter = "{0}>{1}";
 			Filter = String.Format(Filter, IdField, IdValue);
-			string sqlString = "Select Top 1 {0} From {1} Where {2}";
+			string sqlString = "Select Top 1 {0} From {1} Where {2} Order By {0} Asc";
 
 			sqlString = String.Format(sqlString, IdField, TableName, Filter);
 			System.Data.IDataReader Reader = database.ExecuteReader(CommandType.Text, sqlString);
@@ -317,7 +317,7 @@ namespace obsaNo.WorkFlow
 		public virtual bool GoPrev(string Filter)
 		{
 			if (Filter != "")
-				Filter += " And {0}<{1}";
+				Filter = "(" + Filter + ") And {0}<{1}";
 			else
 				Filter = "{0}<{1}";
 			Filter = String.Format(Filter, IdField, IdValue);
@@ -364,7 +364,7 @@ namespace obsaNo.WorkFlow
 			else
 			{
 				Filter = "";
-				if (SchemaTable.Columns.Contains("AppId"))
+				if (SchemaTable != null && SchemaTable.Columns.Contains("AppId"))
 					Filter = "AppId=" + Tools.AppId + " And ";
 				Filter += IdField + "=" + IdValue.ToString();
 			}
@@ -384,6 +384,8 @@ namespace obsaNo.WorkFlow
 			bool IsOK = false;
 			string sqlString = "Select Top 1 * From " + TableName + " Where " + Filter;
 			System.Data.IDataReader Reader = database.ExecuteReader(CommandType.Text, sqlString);
+			// The values read before belong to the row this record was on then.
+			Fields.Clear();
 			if (Reader.Read())
 			{
 				for (int i = 0; i < Reader.FieldCount; i++)
@@ -443,7 +445,7 @@ namespace obsaNo.WorkFlow
 				if (Column!=null)
 					if (Column.DataType==typeof(string))
 					{
-						string vl=value.ToString();
+						string vl=value == null ? "" : value.ToString();
 						int l=LocalStringHelper.GBStrLen(vl);
 						if (l > Column.MaxLength)
 						{
@@ -538,6 +540,12 @@ namespace obsaNo.WorkFlow
 			sqlString += ";Select SCOPE_IDENTITY()";
 
 			int id = Convert.ToInt32(database.ExecuteScalar(CommandType.Text, sqlString));
+			// The new row becomes the current one, so a second Save updates it.
+			if (id > 0)
+			{
+				ChangeId(id);
+				this.m_Inserted = true;
+			}
 			return id;
 		}
 

@@ -87,7 +87,8 @@ namespace obsaNo.WorkFlow
         /// 导入数据的目标系统名称
         /// </summary>
         public static string SystemName = "CRM";
-        private static string ConnStr = "Server=.\\SQLExpress;Initial Catalog=CaltaDor;User Id=sa;Password=<PASSWORD>";
+        // The connection string comes with the login (LoadData); no account is built in.
+        private static string ConnStr = "";
         private static SqlDatabase db = null;
 
         /// <summary>
@@ -264,7 +265,8 @@ namespace obsaNo.WorkFlow
         {
             sqlQuery = CryptoHelper.DesEncrypt(sqlQuery, SqlKey);
             object result = Post(url, "ExecuteSqlQuery", new object[] { sqlQuery, RequestKey });
-            return (int)result;
+            // A failed call gives null, counted as a failed query (-1), as the server counts one.
+            return (result as int?) ?? -1;
         }
 
         public static string GetPublicKey()
@@ -786,7 +788,8 @@ namespace obsaNo.WorkFlow
             int nRows = sheet.Cells.MaxDataRow; //获取电子表格的数据行数
             if (Top > 0 && nRows > Top)
                 nRows = Top;
-            if (nRows == 0 || sheet.Cells.MaxColumn == 0)
+            // MaxColumn is the last column's 0-based index, so a sheet of one column gives 0.
+            if (nRows == 0 || sheet.Cells.MaxColumn < 0)
                 return null;
 
             //由于有标题行，故记录行数要增1

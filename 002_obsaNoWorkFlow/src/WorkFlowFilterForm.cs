@@ -84,7 +84,7 @@ namespace obsaNo.WorkFlow
 
             string query = "Select Count(*) From WorkFlow_List Where AppId<0" + (sql != "" ? " And " + sql : "");
             query = CryptoHelper.DesEncrypt(query, Tools.SqlKey);
-            int count =(int) Tools.Post(Tools.AppUrl, "ExecuteSqlQuery", new object[] { query, Tools.RequestKey });
+            int count = (Tools.Post(Tools.AppUrl, "ExecuteSqlQuery", new object[] { query, Tools.RequestKey }) as int?) ?? -1;
             if (count >=0)
             {
                 btnOk.Enabled = true;
@@ -126,12 +126,14 @@ namespace obsaNo.WorkFlow
                 }
                 condition = CryptoHelper.DesEncrypt(condition, Tools.SqlKey);
                 object val = Tools.Post(Tools.AppUrl, "GetDataList", new object[] { condition, Tools.RequestKey });
-                string[] rows = val.ToString().Split('\n');
+                string[] rows = Convert.ToString(val).Split('\n');
                 System.Text.StringBuilder strText = new System.Text.StringBuilder();
                 strText.Append("<html><head><meta charset='utf-8'><style type='text/css'>td{border:solid 1px #c6c6c6;padding:8px;}</style></head><body><table style='border-collapse: collapse;font-size:12px'><tr><td>名称</td><td>代码值</td></tr>");
                 for (int i = 0; i < rows.Length; i++)
                 {
                     string[] cols = rows[i].Split('\t');
+                    // An empty answer, or a line break at its end, gives a row with no tab.
+                    if (cols.Length < 2) continue;
                     strText.AppendFormat("<tr><td>{0}</td><td>{1}</td></tr>", cols[1], cols[0]);
                 }
                 strText.Append("</table></body></html>");

@@ -632,6 +632,7 @@ namespace obsaNo.WorkFlow {
             Bitmap bmp = (Bitmap)e.Argument;
             MemoryStream ms = new MemoryStream();
             bmp.Save(ms, ImageFormat.Png);  //降低存储图像尺寸
+            bmp.Dispose();
             byte[] bytShape;
             bytShape = ms.ToArray();
             ms.Close();
@@ -644,7 +645,7 @@ namespace obsaNo.WorkFlow {
                     bytShape,                       //截屏图像
                     Tools.RequestKey                //证书通行码
                   };
-            string strResult = Tools.Post(Tools.AppUrl, "SaveWorkFlow", parameters).ToString();        //远程调用方法
+            string strResult = (Tools.Post(Tools.AppUrl, "SaveWorkFlow", parameters) ?? "无法连接应用服务器，请检查网络后重试").ToString();        //远程调用方法
             e.Result = strResult;
         }
         /// <summary>

@@ -169,7 +169,7 @@ namespace obsaNo.WorkFlow
 			object[] args = new object[] { Tools.AppId, account, password, Tools.RequestKey };
 			object obj = Tools.Post(Tools.AppUrl, "WFDLogin", args);
 
-			string s = obj.ToString();
+			string s = obj == null ? "错误：无法连接应用服务器，请检查网络后重试" : obj.ToString();
 			s = Tools.LoadData(s);
 			Cursor.Current = Cursors.Default;
 			Application.DoEvents();

@@ -252,6 +252,11 @@ namespace obsaNo.WorkFlow.Tests
                     filter.FilterString = "[Days] > '3'";
                     Gui.Call(dialog, "btnTest_Click", null, EventArgs.Empty);
                     ImageComboBoxEdit types = Gui.Get<ImageComboBoxEdit>(dialog, "ddlDataType");
+                    // An application with no groups gets an empty list.
+                    string appId = Tools.AppId;
+                    Tools.AppId = "0";
+                    Gui.Call(dialog, "ddlDataType_ButtonClick", null, new DevExpress.XtraEditors.Controls.ButtonPressedEventArgs(types.Properties.Buttons[1]));
+                    Tools.AppId = appId;
                     Gui.Call(dialog, "ddlDataType_ButtonClick", null, new DevExpress.XtraEditors.Controls.ButtonPressedEventArgs(types.Properties.Buttons[1]));
                     Ok(dialog);
                     return;

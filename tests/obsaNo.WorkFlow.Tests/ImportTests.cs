@@ -132,6 +132,8 @@ namespace obsaNo.WorkFlow.Tests
                 new object[] { row["Spell"], row["Alpha"], row["FullSpell"], row["Mobile"], row["Type"], row["OriginType"], row["Area1"], row["Owner"] });
             Assert.Matches("^KH" + DateTime.Now.Year + @"\d{4}$", row["Number"].ToString());
             Assert.Equal("S", Row("Select Alpha From Customer_List Where Name='上海东方公司'")["Alpha"]);
+            ShortNameClass names = new ShortNameClass();
+            Assert.Equal(new[] { "天地科技", "天地科技" }, new[] { names.GetShortName("北京省天地科技有限公司", true), names.GetShortName("朝阳市天地科技有限公司", true) });
         }
     
         [Fact]
@@ -199,6 +201,7 @@ namespace obsaNo.WorkFlow.Tests
             Assert.Equal(2, Tools.ImportAsTable(xlsx, 0, 2).Rows.Count);
             Assert.Null(Tools.ImportAsTable(xlsx, 1));
             Assert.Null(Tools.ImportAsTable(csv, 0));
+            Assert.Equal(2, Tools.ImportAsTable(Xlsx("one.xlsx", "#A", "名称", "甲", "乙"), 0).Rows.Count);
             foreach (string file in new[] { xlsx, csv })
             {
                 DataTable some = Tools.GetExternalDataTable(file, file == csv ? "csv" : "A", "数量 > '3'", 0);
@@ -206,6 +209,24 @@ namespace obsaNo.WorkFlow.Tests
                 Assert.Equal("数量", Tools.GetDataTableSchema(file, file == csv ? "csv" : "A").Columns[1].ColumnName);
             }
             Assert.Null(Tools.GetExternalDataTable(Csv("table.txt", "名称"), "", "", 0));
+        }
+
+        [Fact]
+        public void RecordsSaveOnceAndReadTheirOwnRow()
+        {
+            SqlRecord record = new SqlRecord(Tools.Database, "Sales_Product_List");
+            record["AppId"] = 1;
+            record["Name"] = "记录产品";
+            record["Code"] = null;
+            int id = record.Save();
+            record["Name"] = "记录产品二";
+            Assert.Equal(id, record.Save());
+            Assert.True(record.Inserted);
+            Assert.Equal(1, SqlEntry.Count(Tools.Database, "Sales_Product_List", "Name Like '记录产品%'"));
+            int other = Convert.ToInt32(Id("Sales_Product_List", "记录后一个"));
+            record.ChangeId(other, true);
+            Assert.Equal("记录后一个", record["Name"]);
+            Assert.Equal(9, new SqlRecord(Tools.Database, "NoSuchTable", 9).IdValue);
         }
 
         [Fact]
@@ -257,6 +278,16 @@ namespace obsaNo.WorkFlow.Tests
             steps.Next();
 
             ButtonEdit file = Gui.Get<ButtonEdit>(wizard, "beFile");
+            WizardPage mapping = Gui.Get<WizardPage>(wizard, "wizardPage2");
+            // A sheet chosen after the mapping of another must be mapped again.
+            file.Text = Xlsx("wizard.xlsx", "#A", "产品名称", "甲", "#B", "产品编码", "乙");
+            Gui.Call(wizard, "ReadyToImport");
+            steps.Next();
+            Gui.Run(() => Gui.Call(wizard, "btnMapFields_Click", null, EventArgs.Empty), onDialog: dialog => Gui.Call(dialog, "btnOk_Click", null, EventArgs.Empty));
+            Assert.True(mapping.AllowNext);
+            steps.Back();
+            Gui.Get<ComboBoxEdit>(wizard, "ddlTables").SelectedIndex = 1;
+            Assert.False(mapping.AllowNext);
             file.Text = Csv("wizard.txt", "产品名称");
             Gui.Call(wizard, "ReadyToImport");
             Assert.False(Gui.Get<WizardPage>(wizard, "wizardPage1").AllowNext);
@@ -265,7 +296,6 @@ namespace obsaNo.WorkFlow.Tests
             Assert.Equal(new object[] { "csv" }, Gui.Get<ComboBoxEdit>(wizard, "ddlTables").Properties.Items.ToArray());
             steps.Next();
 
-            WizardPage mapping = Gui.Get<WizardPage>(wizard, "wizardPage2");
             Assert.False(mapping.AllowNext);
             Gui.Run(() => Gui.Call(wizard, "btnMapFields_Click", null, EventArgs.Empty), onDialog: dialog => Gui.Call(dialog, "btnOk_Click", null, EventArgs.Empty));
             Assert.True(mapping.AllowNext);
@@ -289,8 +319,11 @@ namespace obsaNo.WorkFlow.Tests
             Assert.Equal("数据导入完毕", working.Text);
             Assert.Equal("2", Gui.Get<ProgressBarControl>(wizard, "progressBar").Text);
             Assert.Equal(2, SqlEntry.Count(Tools.Database, "Sales_Product_List", "Code Like 'W-%'"));
+            // Closed while a second import runs, the form stops it and waits for its thread.
             steps.Back();
+            steps.Next();
             wizard.Close();
+            Assert.False(Gui.Get<System.Threading.Thread>(wizard, "tImport").IsAlive);
             Gui.Run(designer.Close, System.Windows.Forms.DialogResult.Yes);
         }
     }

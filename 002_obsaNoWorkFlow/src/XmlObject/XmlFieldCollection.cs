@@ -75,13 +75,8 @@ namespace obsaNo.WorkFlow.XmlObject
                         s2 += ",";
                     }
                     XmlField field = this[i];
-                    if (this.IsSqlKeyword(field.Name))
-                    {
-                        // The bracketed name is written back to the field, so Name keeps the
-                        // brackets after this call.
-                        field.Name = "[" + field.Name + "]";
-                    }
-                    s1 += field.Name ;
+                    // A keyword is bracketed in the SQL alone; the field keeps its name.
+                    s1 += this.IsSqlKeyword(field.Name) ? "[" + field.Name + "]" : field.Name;
                     s2 += SqlHelper.GetSqlValue(field.Value) ;                    
                 }
                 s1+=")";
@@ -116,11 +111,7 @@ namespace obsaNo.WorkFlow.XmlObject
                         {
                             s += ",";
                         }
-                        if (IsSqlKeyword(field.Name))
-                        {
-                            field.Name = "[" + field.Name + "]";
-                        }
-                        s = s + field.Name + "=";
+                        s = s + (IsSqlKeyword(field.Name) ? "[" + field.Name + "]" : field.Name) + "=";
                         s += SqlHelper.GetSqlValue(field.Value);
                     }
                 }
