@@ -148,12 +148,8 @@ namespace BraraTia.Utils.Tests
         [Fact]
         public void SocketSenderDeliversToSocketReceiver()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            Socket client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            client.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
-            Socket server = listener.AcceptSocket();
-            listener.Stop();
+            Socket[] pair = ConnectedPair();
+            Socket client = pair[0], server = pair[1];
 
             SocketSender sender = new SocketSender(client);
             sender.ThreadMode = false;
