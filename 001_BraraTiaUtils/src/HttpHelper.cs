@@ -277,37 +277,37 @@ namespace BraraTia.Utils
         /// <returns>扩展名</returns>
         public static string GetUrlFileExtension(string Url)
         {
-            // a is the first '/' after the "//" of a full address (its end when it has no path),
-            // b the last '.', c the '?' (or the end of the string). When a comes after the last
-            // '.', the dot is taken to be in the host, not the file name. For example
-            // "http://a.com/page" gives "", while "http://a.com/y.aspx?id=1" gives "aspx".
-            int s = Url.IndexOf("//");
-            int a = Url.IndexOf("/", s < 0 ? 0 : s + 2);
-            if (a < 0 && s >= 0)
+            // pathStart is the first '/' after the "//" of a full address (its end when it has no
+            // path), dot the last '.', query the '?' (or the end of the string). When pathStart
+            // comes after the last '.', the dot is taken to be in the host, not the file name. For
+            // example "http://a.com/page" gives "", while "http://a.com/y.aspx?id=1" gives "aspx".
+            int schemeEnd = Url.IndexOf("//");
+            int pathStart = Url.IndexOf("/", schemeEnd < 0 ? 0 : schemeEnd + 2);
+            if (pathStart < 0 && schemeEnd >= 0)
             {
-                a = Url.Length;
+                pathStart = Url.Length;
             }
-            int b = Url.LastIndexOf(".");
-            int c = Url.IndexOf("?");
-            if (c < 0)
+            int dot = Url.LastIndexOf(".");
+            int query = Url.IndexOf("?");
+            if (query < 0)
             {
-                c = Url.Length;
+                query = Url.Length;
             }
             // A dot in the query is not the file's: the last one before the '?' is taken.
-            if (b > c)
+            if (dot > query)
             {
-                b = Url.LastIndexOf(".", c);
+                dot = Url.LastIndexOf(".", query);
             }
 
-            if (a > b)
+            if (pathStart > dot)
             {
                 return "";
             }
 
-            // b must be above 0, so a name whose only dot is at position 0 gives "".
-            if (b > 0)
+            // dot must be above 0, so a name whose only dot is at position 0 gives "".
+            if (dot > 0)
             {
-                return Url.Substring(b + 1, c - b - 1);
+                return Url.Substring(dot + 1, query - dot - 1);
             }
             else
             {
@@ -392,15 +392,15 @@ namespace BraraTia.Utils
         /// <returns>查询字符串的参数值</returns>
         public static string GetQueryValue(string Name, string DefaultValue)
         {
-            string SSS = HttpContext.Current.Request.QueryString[Name];
+            string value = HttpContext.Current.Request.QueryString[Name];
             // An empty value counts as missing, the same as an absent parameter.
-            if (SSS == null || SSS == "")
+            if (value == null || value == "")
             {
                 return DefaultValue;
             }
             else
             {
-                return SSS;
+                return value;
             }
         }
 

@@ -29,7 +29,7 @@ namespace BraraTia.Utils
             //取得最大值的长度
             int mCount = MaxValue.ToString().Length;
             //个位数不计，取剩余位数是0的权值，比如200则为100，300则为100，比如1200，则为1000
-            int mPower = (int)System.Math.Pow(10.0, ((double)(mCount - 1)));
+            int mPower = (int)System.Math.Pow(10.0, mCount - 1);
             //比如300/100=3，10020/1000=10，则当前值=3*100+100=400,10020/1000*1000+1000=11000
             int mMaxValue = MaxValue / mPower * mPower + mPower;
             //比如当值是1，则值等于1*10，如果是9，则直接设置成10
@@ -241,9 +241,9 @@ namespace BraraTia.Utils
 
             public double Eval(string Expr)
             {
-                double suanz = 0;
+                double operand = 0;
 
-                int suanf = 0;
+                int opCode = 0;
 
                 // A null Expr is not caught here; it fails once RefData reads its length.
                 if (Expr == "") 
@@ -269,33 +269,33 @@ namespace BraraTia.Utils
                 do
                 {
                     // 从数据串中提取一项
-                    suanf = RefData(ref suanz, ref Expr);
-                    // RefData returns 0 for a number left in suanz, -1 for any unknown character
+                    opCode = RefData(ref operand, ref Expr);
+                    // RefData returns 0 for a number left in operand, -1 for any unknown character
                     // (spaces included), and otherwise an operator code 1..8.
-                    if (suanf == 0)
+                    if (opCode == 0)
                     {// 是数值则压入数值栈
-                        NumStack.Push(suanz);
+                        NumStack.Push(operand);
                     }
-                    else if (suanf == -1)
+                    else if (opCode == -1)
                     {// 不认识,出错退出
                         return double.NaN;
                     }
                     else
                     {
                         // 判断入栈条件
-                        if (OutPriority[suanf - 1] > InPriority[(int)OpStack.Peek() - 1])
+                        if (OutPriority[opCode - 1] > InPriority[(int)OpStack.Peek() - 1])
                         {// 直接入栈
                             // An incoming operator is pushed when it outranks the stacked one. '^'
                             // enters at 5 over its stacked 4, so 2^3^2 groups from the right as
                             // 2^9 = 512. '*', '/', '+' and '-' enter at their stacked rank and
                             // reduce left to right. '(' enters at 5 and ranks 1 once stacked, so
                             // anything may be pushed above it.
-                            OpStack.Push(suanf);
+                            OpStack.Push(opCode);
                         }
                         else
                         {
                             // 要么操作符栈不空且栈顶优先级大,运算之
-                            while (OutPriority[suanf - 1] <= InPriority[(int)OpStack.Peek() - 1] && (int)OpStack.Peek() <= MathHelper.Arithmetic.Sub)
+                            while (OutPriority[opCode - 1] <= InPriority[(int)OpStack.Peek() - 1] && (int)OpStack.Peek() <= MathHelper.Arithmetic.Sub)
                             {
                                 // 至少有两个运算数及一个操作符
                                 if (NumStack.Count < 2) 
@@ -333,7 +333,7 @@ namespace BraraTia.Utils
 
                             }
                             // 运算完毕或优先级小退出
-                            if (suanf == MathHelper.Arithmetic.Rp)
+                            if (opCode == MathHelper.Arithmetic.Rp)
                             {   // 是右括号
                                 // After reducing down to the nearest '(', it is popped. If that
                                 // was the starting '(', the stack is now empty, meaning there are
@@ -348,12 +348,12 @@ namespace BraraTia.Utils
                             {
                                 // End is pushed here too and the loop then stops, so it is never
                                 // looked up in InPriority, which has only six entries.
-                                OpStack.Push(suanf);
+                                OpStack.Push(opCode);
                             }
                         }// endif 入栈判断
-                    }// endif suanf
+                    }// endif opCode
                 
-                }while (suanf != MathHelper.Arithmetic.End);// end do-while;退出循环表示串结束
+                }while (opCode != MathHelper.Arithmetic.End);// end do-while;退出循环表示串结束
                 
                 // For example, "()" leaves no operand.
                 if (NumStack.Count == 0)

@@ -443,22 +443,22 @@ namespace BraraTia.Utils
 		}
 
 		// 字符串替换
-		public static string Replace(string Eression,string Find,
+		public static string Replace(string Expression,string Find,
 			string Replacement)
 		{
 			// This overload passes IgnoreCase true, so matching follows the current culture and
 			// ignores case, kana type and width.
-			return Replace(Eression,Find,Replacement,0,-1,true);
+			return Replace(Expression,Find,Replacement,0,-1,true);
 		}
 
-		public static string Replace(string Eression,string Find,
+		public static string Replace(string Expression,string Find,
 			string Replacement,bool IgnoreCase)
 		{
-			return Replace(Eression,Find,Replacement,0,-1,IgnoreCase);
+			return Replace(Expression,Find,Replacement,0,-1,IgnoreCase);
 		}
 
 		// 如果要一次性完成，必须在Split 的时候 触发替换
-		public static string Replace(string Eression,string Find,
+		public static string Replace(string Expression,string Find,
 			string Replacement,
 			int StartIndex,int Count,bool IgnoreCase)
 		{
@@ -468,26 +468,26 @@ namespace BraraTia.Utils
 				return null;
 
 			// An empty string from StartIndex 0 has nothing to replace and comes back as it is.
-			if( (Eression==null) || (StartIndex > 0 && StartIndex >= Eression.Length) )
+			if( (Expression==null) || (StartIndex > 0 && StartIndex >= Expression.Length) )
 				return null;
 
 			if(StartIndex > 0)
-				Eression = Eression.Substring(StartIndex);
+				Expression = Expression.Substring(StartIndex);
 
 			if((Find==null) ||(Find.Length==0) ||
 				(Count==0))
 			{
-				return Eression;
+				return Expression;
 			}
 			
 			// A Count of -1 means replace every match; a string of n characters holds at most n
 			// matches.
 			if(Count==-1)
-				Count = Eression.Length;
+				Count = Expression.Length;
 
 			// Count + 1 pieces allow at most Count replacements: Count 1 on "a-b-c" with "-" and
 			// "+" gives "a+b-c".
-			string[] ss = Split(Eression,Find,Count+1,IgnoreCase);
+			string[] ss = Split(Expression,Find,Count+1,IgnoreCase);
 			
 			return LinkString(ss,Replacement);
 		}
@@ -527,16 +527,16 @@ namespace BraraTia.Utils
 		/// <summary>
 		/// 进行字符串的分割
 		/// </summary>
-		/// <param name="Eression">原字符串，显示 含有分隔符的原始字符串</param>
+		/// <param name="Expression">原字符串，显示 含有分隔符的原始字符串</param>
 		/// <param name="Delimiter">分割符号，可以同时有多个分隔符</param>
 		/// <param name="Limit">限制，默认是-1, Integer represents the number of substrings to return. The last substring contains the remainder of the string. </param>
 		/// <param name="IgnoreCase">是否忽略大小写，默认是Ture, 区分大小写，方向功能对应的方法</param>
 		/// <returns></returns>
-		public static string[] Split(string Eression,
+		public static string[] Split(string Expression,
 			string Delimiter,int Limit,bool IgnoreCase)
 		{
 			// Empty or null input gives one empty piece, never an empty array.
-			if(Eression==null || Eression.Length==0)
+			if(Expression==null || Expression.Length==0)
 			{
 				string[] rss0 = new string[1];
 				rss0[0]="";
@@ -546,19 +546,19 @@ namespace BraraTia.Utils
 			// A Limit of -1 means no limit; Length + 1 pieces is more than any split of this
 			// string can produce.
 			if(Limit == -1)
-				Limit = Eression.Length+1;
+				Limit = Expression.Length+1;
 
 			// 当分隔符是空时
 			if((Delimiter==null) || (Delimiter.Length==0))
 			{
 				// 2006-11-21 如果是 分离是空的话
 				string[] rss0 = new string[1];
-				rss0[0]=Eression;
+				rss0[0]=Expression;
 				return rss0;
 			}
 
 			// 调用StringReplace 中的代码 真正的拆分函数
-			string[] rs = SplitHelper(Eression,
+			string[] rs = SplitHelper(Expression,
 				Delimiter,Limit,IgnoreCase?1:0);
 
 			return rs;
