@@ -410,7 +410,7 @@ namespace BraraTia.Utils
 						return true ; 
 					}
 					//比较第一个字节
-					if(CompareFileByte(fs1,fs2,(int) 0) == true)
+					if(CompareFileByte(fs1,fs2,0) == true)
 					{
 						//比较最后一个字节
 						if(CompareFileByte(fs1,fs2,(int) fs1.Length-1) == true)

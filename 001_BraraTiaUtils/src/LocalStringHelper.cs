@@ -180,7 +180,7 @@ namespace BraraTia.Utils
             int nret;
             int strLen = sSrc.Length; 
             // The culture's LCID, not a code page, is what is passed as the locale argument.
-            int pCodePage = loc.LCID ; 
+            int locale = loc.LCID ; 
             //该地区的本地代码页
             Encoding local = Encoding.GetEncoding(loc.TextInfo.ANSICodePage); 
             //ASCII值大于127符号即不在此返回的byte数范围内
@@ -190,16 +190,16 @@ namespace BraraTia.Utils
                 // buffer and size 0 sizes dsArr, and the second call fills it.
                 byte[] rsArr = local.GetBytes(sSrc);
                 //确定所需缓冲区的大小
-                nret = Api.LCMapStringA(pCodePage, dwMapFlags, rsArr, rsArr.Length, null, 0);
+                nret = Api.LCMapStringA(locale, dwMapFlags, rsArr, rsArr.Length, null, 0);
                 byte[] dsArr = new byte[nret]; 
-                nret = Api.LCMapStringA(pCodePage, dwMapFlags, rsArr, rsArr.Length, dsArr, nret);
+                nret = Api.LCMapStringA(locale, dwMapFlags, rsArr, rsArr.Length, dsArr, nret);
                 return local.GetString(dsArr); 
             }
             else
             {
                 // The output size given is strLen, the same as the source length.
                 string sResult = new string(' ', strLen);
-                nret = Api.LCMapString(pCodePage,dwMapFlags,ref sSrc,strLen,ref sResult,strLen);
+                nret = Api.LCMapString(locale,dwMapFlags,ref sSrc,strLen,ref sResult,strLen);
                 return sResult;
             }
         }
@@ -336,16 +336,15 @@ namespace BraraTia.Utils
             }
 
             //Chinese Traditional/Simplified
-            if ((Conversion & (ConversionType)768) != 0)
+            if ((Conversion & (ConversionType.SimplifiedChinese | ConversionType.TraditionalChinese)) != 0)
             {
-                // Bit 256 asks for simplified and 512 for traditional; both together (768) are
-                // rejected.
-                if (((int)Conversion & 768) == 768)
+                // SimplifiedChinese and TraditionalChinese together are rejected.
+                if ((Conversion & (ConversionType.SimplifiedChinese | ConversionType.TraditionalChinese)) == (ConversionType.SimplifiedChinese | ConversionType.TraditionalChinese))
                 {
                     //Traditional Chinese与Simplified Chinese不可合并
                     throw new ArgumentException("简繁转换类型不可合并!");
                 }
-                if (((int)Conversion & 256) != 0)
+                if ((Conversion & ConversionType.SimplifiedChinese) != 0)
                 {//简体
                     //判断系统是否支持简体及繁体CodePage
                     if (IsValidCodePage(936) && IsValidCodePage(950))
@@ -358,7 +357,7 @@ namespace BraraTia.Utils
                         throw new ArgumentException("系统未包含或不支持简体中文区域!");
                     }
                 }
-                else if (((int)Conversion & 512) != 0)
+                else if ((Conversion & ConversionType.TraditionalChinese) != 0)
                 {//繁体
                     if (IsValidCodePage(936) && IsValidCodePage(950))
                     {

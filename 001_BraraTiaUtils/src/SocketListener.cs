@@ -120,7 +120,6 @@ namespace BraraTia.Utils
         /// </summary>
         public SocketListener(int Port)
         {
-            m_MaxConnect = MaxConnect;
             this.m_Port = Port;
             this.m_CurrentConnected = 0;
             this.ListenerEvent = new ManualResetEvent(false);
