@@ -153,7 +153,7 @@ namespace obsaNo.WorkFlow
                             // Table names go into the SQL unquoted, so a name with spaces or
                             // reserved words would fail here.
                             dbAdapter.SelectCommand = Tools.Database.GetSqlStringCommand("Select * From " + TableName);
-                            dbAdapter.SelectCommand.Connection = (DbConnection)Tools.Database.CreateConnection();
+                            dbAdapter.SelectCommand.Connection = Tools.Database.CreateConnection();
                             // FillSchema reads only column structure and keys, not rows, so this
                             // loads every table's schema without its data.
                             dbAdapter.FillSchema(dsSchema, SchemaType.Source, TableName);

@@ -134,7 +134,7 @@ namespace obsaNo.WorkFlow
             }
         }
 
-        string m_NavagationFilter = "";
+        string m_NavigationFilter = "";
         /// <summary>
         /// 获取或设置浏览过滤器
         /// </summary>
@@ -142,11 +142,11 @@ namespace obsaNo.WorkFlow
         {
             get
             {
-                return m_NavagationFilter;
+                return m_NavigationFilter;
             }
             set
             {
-                m_NavagationFilter = value;
+                m_NavigationFilter = value;
             }
         }
         #endregion

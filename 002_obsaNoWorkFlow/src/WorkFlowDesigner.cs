@@ -236,18 +236,17 @@ namespace obsaNo.WorkFlow
                 wsList.Add(ws);
             }
 
-            DynWebService tws = wsList.Find(delegate(DynWebService obj) { return obj.Url == url; } );
-            if (tws == null)
+            DynWebService service = wsList.Find(delegate(DynWebService obj) { return obj.Url == url; } );
+            if (service == null)
                 return "";
 
             try
             {
-                if (tws.MethodType == null || tws.Instance == null)
-                    SetWebService(tws);
+                if (service.MethodType == null || service.Instance == null)
+                    SetWebService(service);
 
-                MethodInfo method2 = tws.MethodType.GetMethod(method);
-                Object message = method2.Invoke(tws.Instance, args);
-                return message;
+                MethodInfo methodInfo = service.MethodType.GetMethod(method);
+                return methodInfo.Invoke(service.Instance, args);
             }
             catch (Exception ex)
             {
@@ -284,9 +283,7 @@ namespace obsaNo.WorkFlow
             string tmpStr = "";
             for (int i = 0; i < s.Length; i++)
             {
-                char c;
-                c = FullCode2HalfCode(s[i]);
-                tmpStr += c;
+                tmpStr += FullCode2HalfCode(s[i]);
             }
             return tmpStr;
         }
@@ -300,30 +297,23 @@ namespace obsaNo.WorkFlow
         {
             byte[] bytes = System.Text.Encoding.Unicode.GetBytes(c.ToString());
 
-            int convertInt32 = Convert.ToInt32(bytes[1]);
-            int convertInt32_2 = Convert.ToInt32(bytes[0]);
-            int result = convertInt32 * 256 + convertInt32_2;
+            int result = bytes[1] * 256 + bytes[0];
 
             if (result >= 65281 && result <= 65374)
             {
-                int convert1 = result - 65248;
-                byte convertByte1 = System.Convert.ToByte(convert1);
-                bytes[0] = convertByte1;
+                bytes[0] = System.Convert.ToByte(result - 65248);
                 bytes[1] = 0;
             }
             else if (result == 12288)  // SP(全角空格)
             {
-                int convert2 = 32;
-                byte convertByte2 = System.Convert.ToByte(convert2);
-                bytes[0] = convertByte2;
+                bytes[0] = 32;
                 bytes[1] = 0;
             }
             else
             {
                 return c;
             }
-            string resultStr = System.Text.Encoding.Unicode.GetString(bytes);
-            return Convert.ToChar(resultStr);
+            return Convert.ToChar(System.Text.Encoding.Unicode.GetString(bytes));
         }
 
         /// <summary>
@@ -741,8 +731,7 @@ namespace obsaNo.WorkFlow
                 if (filter != "")
                 {
                     dt.DefaultView.RowFilter = filter;
-                    DataTable dt2 = dt.DefaultView.ToTable();
-                    return dt2;
+                    return dt.DefaultView.ToTable();
                 }
                 return dt;
             }
@@ -915,8 +904,7 @@ namespace obsaNo.WorkFlow
                 {
                     if (customerId != "0")
                     {
-                        string cNumber = SqlEntry.GetValue(db, "Select Number From Customer_List Where Id=" + customerKey).ToString(); ;
-                        s += cNumber;
+                        s += SqlEntry.GetValue(db, "Select Number From Customer_List Where Id=" + customerKey).ToString();
                     }
                 }
                 else if (category == "10") //自增量+年月

@@ -268,7 +268,7 @@ namespace obsaNo.WorkFlow {
         /// </summary>
         private Node FindNode(string NodeId) {
             for (int i = 0; i < flow.Nodes.Count; i++) {
-                if (flow.Nodes[i].Text.ToString() == NodeId) return flow.Nodes[i];
+                if (flow.Nodes[i].Text == NodeId) return flow.Nodes[i];
             }
             return null;
         }
@@ -421,7 +421,7 @@ namespace obsaNo.WorkFlow {
                     //绘制结点
                     for (int i = 0; i < aWebFlow.Steps.Count; i++) {
                         XmlStep xStep = aWebFlow.Steps[i];
-                        AddNode((float)xStep.x, (float)xStep.y, (float)xStep.width, (float)xStep.height, xStep.text, xStep);
+                        AddNode(xStep.x, xStep.y, xStep.width, xStep.height, xStep.text, xStep);
                     }
                     //绘制动作
                     for (int i = 0; i < aWebFlow.Actions.Count; i++) {

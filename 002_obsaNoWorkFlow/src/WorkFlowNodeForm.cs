@@ -118,26 +118,26 @@ namespace obsaNo.WorkFlow
                 // These three entries use the negative values -1, -2 and -3 and are listed before
                 // the real positions from TitleTable. The stored titleId can mix these codes with
                 // real ids.
-                DevExpress.XtraEditors.Controls.CheckedListBoxItem Item1 = new DevExpress.XtraEditors.Controls.CheckedListBoxItem();
-                Item1.Description = "流程发起人";
-                Item1.Value = "-1";
-                this.ddlTitle.Properties.Items.Add(Item1);
+                DevExpress.XtraEditors.Controls.CheckedListBoxItem titleItem = new DevExpress.XtraEditors.Controls.CheckedListBoxItem();
+                titleItem.Description = "流程发起人";
+                titleItem.Value = "-1";
+                this.ddlTitle.Properties.Items.Add(titleItem);
 
-                Item1 = new DevExpress.XtraEditors.Controls.CheckedListBoxItem();
-                Item1.Description = "流程发起人的部门经理";
-                Item1.Value = "-2";
-                this.ddlTitle.Properties.Items.Add(Item1);
-                Item1 = new DevExpress.XtraEditors.Controls.CheckedListBoxItem();
-                Item1.Description = "审批人的上级";
-                Item1.Value = "-3";
-                this.ddlTitle.Properties.Items.Add(Item1);
+                titleItem = new DevExpress.XtraEditors.Controls.CheckedListBoxItem();
+                titleItem.Description = "流程发起人的部门经理";
+                titleItem.Value = "-2";
+                this.ddlTitle.Properties.Items.Add(titleItem);
+                titleItem = new DevExpress.XtraEditors.Controls.CheckedListBoxItem();
+                titleItem.Description = "审批人的上级";
+                titleItem.Value = "-3";
+                this.ddlTitle.Properties.Items.Add(titleItem);
 
                 for (int i = 0; i < Tools.TitleTable.Rows.Count; i++)
                 {
-                    Item1 = new DevExpress.XtraEditors.Controls.CheckedListBoxItem();
-                    Item1.Description = Tools.TitleTable.Rows[i]["Name"].ToString();
-                    Item1.Value = Tools.TitleTable.Rows[i]["Id"];
-                    this.ddlTitle.Properties.Items.Add(Item1);
+                    titleItem = new DevExpress.XtraEditors.Controls.CheckedListBoxItem();
+                    titleItem.Description = Tools.TitleTable.Rows[i]["Name"].ToString();
+                    titleItem.Value = Tools.TitleTable.Rows[i]["Id"];
+                    this.ddlTitle.Properties.Items.Add(titleItem);
                 }
 
                 // The first entry has the value -1, and btnOk_Click also saves -1 when nothing is
@@ -166,12 +166,12 @@ namespace obsaNo.WorkFlow
                 for (int i = 0; i < _dt.Columns.Count; i++)
                 {
                     DevExpress.XtraEditors.Controls.CheckedListBoxItem _item = new DevExpress.XtraEditors.Controls.CheckedListBoxItem();
-                    _item.Value = _dt.Columns[i].ColumnName.ToString();
+                    _item.Value = _dt.Columns[i].ColumnName;
                     _item.Description = _dt.Columns[i].Caption;
                     this.chkVisibleFields.Items.Add(_item);
 
                     _item = new DevExpress.XtraEditors.Controls.CheckedListBoxItem();
-                    _item.Value = _dt.Columns[i].ColumnName.ToString();
+                    _item.Value = _dt.Columns[i].ColumnName;
                     _item.Description = _dt.Columns[i].Caption;
                     this.chkEditableFields.Items.Add(_item);
                 }
