@@ -39,8 +39,7 @@ namespace obsaNo.WorkFlow
             Tools.Options.Load(FileHelper.CurrentProcessDirectory + "Options.xml");
 
             DevExpress.Skins.SkinManager.EnableFormSkins();
-            string skinString = Tools.Options["Skin"].Value;
-            UserLookAndFeel.Default.SetSkinStyle(skinString);
+            UserLookAndFeel.Default.SetSkinStyle(Tools.Options["Skin"].Value);
 
             LoginForm loginFrm = new LoginForm();
             if (loginFrm.ShowDialog() == DialogResult.OK)
