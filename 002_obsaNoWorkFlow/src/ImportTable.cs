@@ -87,8 +87,8 @@ namespace obsaNo.WorkFlow
 					string val=table.Rows[i][col].ToString().Trim();
 					ht.Add(col,val);
 				}
-				bool b=ImportRow(ht);
-				if(b)
+				bool succeed=ImportRow(ht);
+				if(succeed)
 				{
 					SucceedRows++;
 				}
@@ -96,7 +96,7 @@ namespace obsaNo.WorkFlow
 				{
 					failedTable.Rows.Add(table.Rows[i].ItemArray);
 				}
-				OnImportRow(b);
+				OnImportRow(succeed);
 				ht.Clear();
 			}
 			log.Write(string.Format(Stopped?"------取消导入{0}------\r\n":"------结束导入{0}------\r\n",DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
@@ -189,7 +189,7 @@ namespace obsaNo.WorkFlow
 								else if(destCol=="GroupId")
 								{
 									string cmdText="Select Top 1 Id From Team_UserGroups Where AppId="+Tools.AppId+" And Name="+SqlHelper.SqlStr(valueMap[SourceColumns[i]].ToString());
-									value=SqlEntry.GetValue(db,cmdText,(object)"0");
+									value=SqlEntry.GetValue(db,cmdText,"0");
 								}
 								else if(destCol=="TitleId")
 								{
@@ -211,8 +211,8 @@ namespace obsaNo.WorkFlow
 									string ids="";
 									for(int l=0;l<RoleId.Length;l++)
 									{
-										string cmdText="Select Id From Team_Roles Where AppId="+Tools.AppId+" And Name="+SqlHelper.SqlStr(RoleId[l].ToString());
-										idt=SqlEntry.GetValue(db,cmdText,(object)"0").ToString();
+										string cmdText="Select Id From Team_Roles Where AppId="+Tools.AppId+" And Name="+SqlHelper.SqlStr(RoleId[l]);
+										idt=SqlEntry.GetValue(db,cmdText,"0").ToString();
 										if(idt!="0")
 										{
 											if(ids!="")
@@ -231,22 +231,22 @@ namespace obsaNo.WorkFlow
 								else if(destCol=="OrderId")
 								{
 									string cmdText="Select Top 1 Id From Sales_Order_List Where AppId="+Tools.AppId+" And Name="+SqlHelper.SqlStr(valueMap[SourceColumns[i]].ToString());
-									value=SqlEntry.GetValue(db,cmdText,(object)"0");
+									value=SqlEntry.GetValue(db,cmdText,"0");
 								}
 								else if(destCol=="ProjectId")
 								{
 									string cmdText="Select Top 1 Id From Project_List Where AppId="+Tools.AppId+" And Name="+SqlHelper.SqlStr(valueMap[SourceColumns[i]].ToString());
-									value=SqlEntry.GetValue(db,cmdText,(object)"0");
+									value=SqlEntry.GetValue(db,cmdText,"0");
 								}
 								else if(destCol=="SeaType")
 								{
 									string cmdText="Select Id From Customer_SeaType Where AppId="+Tools.AppId+" And Name="+SqlHelper.SqlStr(valueMap[SourceColumns[i]].ToString());
-									value=SqlEntry.GetValue(db,cmdText,(object)"0");
+									value=SqlEntry.GetValue(db,cmdText,"0");
 								}
 								else if(destCol=="MarketId")
 								{
 									string cmdText="Select Id From Market_List Where AppId="+Tools.AppId+" And Name="+SqlHelper.SqlStr(valueMap[SourceColumns[i]].ToString());
-									value=SqlEntry.GetValue(db,cmdText,(object)"0");
+									value=SqlEntry.GetValue(db,cmdText,"0");
 								}
 								else if(destCol=="OriginType")
 								{
@@ -562,7 +562,7 @@ namespace obsaNo.WorkFlow
                             r=SqlEntry.GetValue(db, string.Format("Select Id From Customer_List Where AppId={0} And Name={1}{2}",  Tools.AppId, SqlHelper.SqlStr(customerName), sqlFilter), "0").ToString();
                         } 
 						rc.ChangeId(int.Parse(r));
-						if(r.ToString() != "0"){
+						if(r != "0"){
 							rc.Fields.Remove("Owner");
 						}
                     }

@@ -25,7 +25,7 @@ namespace obsaNo.WorkFlow
         private Hashtable MapFields;
         private string[] SourceColumns;
         private Thread tImport;
-        private ImportTable c;
+        private ImportTable importer;
         private DataTable SourceTableSchema;
         private DataTable SourceTable;
         private IContainer components;
@@ -167,13 +167,13 @@ namespace obsaNo.WorkFlow
         /// Raised on the import thread. Invoke runs the handler on the UI thread and blocks the
         /// worker until it returns.
         /// </summary>
-        private void c_ImportEvent(string Message)
+        private void importer_ImportEvent(string Message)
         {
             SetImportEventDelegate method = new SetImportEventDelegate(this.SetImportEvent);
             this.Invoke(method, new object[] { Message });
         }
 
-        private void c_ImportRowEvent(int TotalRow, int CurrentRow, bool Succeed)
+        private void importer_ImportRowEvent(int TotalRow, int CurrentRow, bool Succeed)
         {
             SetImportProgressDelegate method = new SetImportProgressDelegate(this.SetImportProgress);
             this.Invoke(method, new object[] { TotalRow, CurrentRow });
@@ -218,7 +218,7 @@ namespace obsaNo.WorkFlow
         {
             if ((this.tImport != null) && this.tImport.IsAlive)
             {
-                this.c.Stop();
+                this.importer.Stop();
                 while (!this.tImport.Join(10))
                 {
                     Application.DoEvents();
@@ -565,8 +565,7 @@ namespace obsaNo.WorkFlow
         private void ReadyToImport()
         {
             Tools.BeforeWork();
-            bool flag = this.ListTables(this.beFile.Text);
-            if (flag)
+            if (this.ListTables(this.beFile.Text))
             {
                 // Selecting the first entry raises SelectedIndexChanged, which resets state and
                 // loads that sheet's schema. When the new file's first entry has the name that is
@@ -629,9 +628,9 @@ namespace obsaNo.WorkFlow
         /// </summary>
         private void wizardControl1_CancelClick(object sender, CancelEventArgs e)
         {
-            if (this.c != null)
+            if (this.importer != null)
             {
-                this.c.Stop();
+                this.importer.Stop();
             }
             base.Close();
         }
@@ -670,10 +669,10 @@ namespace obsaNo.WorkFlow
             }
             else if (e.Page == this.wizardPage3)
             {
-                this.c = new ImportTable(Tools.Database, this.beFile.Text, this.ddlTables.SelectedItem.ToString(), this.Filter, this.MapFields, this.ImportTable, this.chkPublic.Checked, this.chkReplace.Checked);
-                this.c.ImportRowEvent += new ImportTable.ImportRowEventHandler(this.c_ImportRowEvent);
-                this.c.ImportEvent += new ImportTable.ImportEventHandler(this.c_ImportEvent);
-                this.tImport = new Thread(new ThreadStart(this.c.Start));
+                this.importer = new ImportTable(Tools.Database, this.beFile.Text, this.ddlTables.SelectedItem.ToString(), this.Filter, this.MapFields, this.ImportTable, this.chkPublic.Checked, this.chkReplace.Checked);
+                this.importer.ImportRowEvent += new ImportTable.ImportRowEventHandler(this.importer_ImportRowEvent);
+                this.importer.ImportEvent += new ImportTable.ImportEventHandler(this.importer_ImportEvent);
+                this.tImport = new Thread(new ThreadStart(this.importer.Start));
                 this.tImport.Start();
                 this.progressBar.Text = "0";
             }
@@ -684,9 +683,9 @@ namespace obsaNo.WorkFlow
         /// </summary>
         private void wizardControl1_PrevClick(object sender, WizardCommandButtonClickEventArgs e)
         {
-            if ((e.Page == this.wizardPage4) && (this.c != null))
+            if ((e.Page == this.wizardPage4) && (this.importer != null))
             {
-                this.c.Stop();
+                this.importer.Stop();
             }
         }
 
@@ -710,8 +709,7 @@ namespace obsaNo.WorkFlow
                     // and the catch below reports it.
                     this.SourceTable.DefaultView.RowFilter = this.Filter;
                     // The grid is given a copy of the filtered rows, not the view itself.
-                    DataTable dataSource = this.SourceTable.DefaultView.ToTable();
-                    this.gridControl1.DataSource = dataSource;
+                    this.gridControl1.DataSource = this.SourceTable.DefaultView.ToTable();
                 }
             }
             catch (Exception exception)

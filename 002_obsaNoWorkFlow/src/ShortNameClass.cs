@@ -19,7 +19,7 @@ namespace obsaNo.WorkFlow
         public ShortNameClass()
         {
             string words = "有限公司,有限责任公司,总公司,股份,分公司,公司,集团,机构,直营店,服务部,服务中心,办事处";
-            this.filterWords = (words).Split(','); 
+            this.filterWords = words.Split(','); 
         }
 
         //判断是否为省份

@@ -86,7 +86,7 @@ namespace obsaNo.WorkFlow
             if (sqlQuery.ToLower().IndexOf("for xml path") <= 0 && sqlQuery.ToLower().IndexOf("select top 1") < 0)
                 sqlQuery = "Select Top 1 " + sqlQuery.Substring(7);
             
-            object o = (object)database.ExecuteScalar(CommandType.Text, sqlQuery);
+            object o = database.ExecuteScalar(CommandType.Text, sqlQuery);
 			if (o == null || o is DBNull) return defaultValue;
 			else return o;
 		}
@@ -150,8 +150,7 @@ namespace obsaNo.WorkFlow
 		{
 			SqlCommand dbCommand = new SqlCommand(sqlQuery);
 			dbCommand.CommandTimeout = 30;
-			DataSet ds = database.ExecuteDataSet(dbCommand);
-			return ds;
+			return database.ExecuteDataSet(dbCommand);
 		}
 
 		/// <summary>
