@@ -325,15 +325,15 @@ namespace obsaNo.WorkFlow
 			sqlString = String.Format(sqlString, IdField, TableName, Filter);
 			System.Data.IDataReader Reader = database.ExecuteReader(CommandType.Text, sqlString);
 			int id=0;
-			bool HasNext=false;
+			bool HasPrev=false;
 			if (Reader.Read())
 			{
 				id=(int)Reader[0];
-				HasNext=true;
+				HasPrev=true;
 			}
 			Reader.Close();
 			ChangeId(id);
-			return HasNext;
+			return HasPrev;
 		}
 
 		/// <summary>
@@ -402,8 +402,6 @@ namespace obsaNo.WorkFlow
 							Field.ReadOnly = true;
 						else if (Field.Value is DateTime)
 							Field.Value = Field.Value.ToString();
-						else if (Field.Value is bool)
-							Field.Value = (bool)(Field.Value);
 					}
 					if (this.SchemaTable != null && this.SchemaTable.Columns.Contains(Field.Name))
 						Field.MaxLength = this.SchemaTable.Columns[Field.Name].MaxLength;
@@ -591,7 +589,7 @@ namespace obsaNo.WorkFlow
 		#endregion
 
 		#region 令SQLS2005支持全文检索
-        XmlFieldCollection factFieldValues;
+        XmlFieldCollection actualFieldValues;
         /// <summary>
         /// 设置实际保存值，用于SQLS2005全文检索
         /// </summary>
@@ -599,9 +597,9 @@ namespace obsaNo.WorkFlow
         /// <param name="value">保存的值</param>
         public void SetFullTextSavingValues(string fieldName, string value)
         {
-            if (factFieldValues == null)
-                factFieldValues = new XmlFieldCollection();
-            factFieldValues.Add(fieldName, value);
+            if (actualFieldValues == null)
+                actualFieldValues = new XmlFieldCollection();
+            actualFieldValues.Add(fieldName, value);
         }
 
 		#endregion
@@ -640,8 +638,8 @@ namespace obsaNo.WorkFlow
         public int[] GetKeyValues(string filter)
         {
             int[] IDs;
-            ArrayList alFilesId = GetKeyValueList(filter);
-            IDs = (int[])alFilesId.ToArray(typeof(int));
+            ArrayList keyValues = GetKeyValueList(filter);
+            IDs = (int[])keyValues.ToArray(typeof(int));
             return IDs;
         }
 
@@ -649,17 +647,17 @@ namespace obsaNo.WorkFlow
         {
             if (!string.IsNullOrEmpty(filter))
                 filter = "Where " + filter;
-            ArrayList alFilesId;
+            ArrayList keyValues;
             string sqlString = string.Format("Select {0} From {1} {2}", IdField, TableName, filter);
             IDataReader Reader = database.ExecuteReader(CommandType.Text, sqlString);
-            alFilesId = new ArrayList();
+            keyValues = new ArrayList();
 
             while (Reader.Read())
             {
-                alFilesId.Add(Reader[0]);
+                keyValues.Add(Reader[0]);
             }
             Reader.Close();
-            return alFilesId;
+            return keyValues;
         } 
         #endregion
 

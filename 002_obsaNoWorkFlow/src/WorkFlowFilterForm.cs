@@ -115,17 +115,17 @@ namespace obsaNo.WorkFlow
             if (e.Button.Index == 1)
             {
                 string datatype = ddlDataType.EditValue.ToString();
-                string condition = "";
+                string query = "";
                 if (datatype == "Group")
                 {
-                    condition = "Select Id,Name From Team_UserGroups Where AppId=" + Tools.AppId;
+                    query = "Select Id,Name From Team_UserGroups Where AppId=" + Tools.AppId;
                 }
                 else if (datatype == "Title")
                 {
-                    condition = "Select Id,Name From Share_Type Where AppId=" + Tools.AppId + " And Type='TitleType'";
+                    query = "Select Id,Name From Share_Type Where AppId=" + Tools.AppId + " And Type='TitleType'";
                 }
-                condition = CryptoHelper.DesEncrypt(condition, Tools.SqlKey);
-                object val = Tools.Post(Tools.AppUrl, "GetDataList", new object[] { condition, Tools.RequestKey });
+                query = CryptoHelper.DesEncrypt(query, Tools.SqlKey);
+                object val = Tools.Post(Tools.AppUrl, "GetDataList", new object[] { query, Tools.RequestKey });
                 string[] rows = Convert.ToString(val).Split('\n');
                 System.Text.StringBuilder strText = new System.Text.StringBuilder();
                 strText.Append("<html><head><meta charset='utf-8'><style type='text/css'>td{border:solid 1px #c6c6c6;padding:8px;}</style></head><body><table style='border-collapse: collapse;font-size:12px'><tr><td>名称</td><td>代码值</td></tr>");
