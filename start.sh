@@ -8,5 +8,5 @@ server=stubs/WorkFlowServer/bin/Debug/net48
 (cd "$server" && exec mono WorkFlowServer.exe < /dev/null) &
 trap 'kill $! 2>/dev/null' EXIT
 sleep 3
-cd 002_obsaNoWorkFlow/bin/Debug/net48
+cd obsaNo.WorkFlow/bin/Debug/net48
 if [ -n "${DISPLAY:-}" ]; then mono obsaNo.WorkFlow.exe; else xvfb-run -a mono obsaNo.WorkFlow.exe; fi
